@@ -1,0 +1,870 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using pelnovel;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using Tekla.Structures.Solid;
+
+internal class DimensionDrawer
+{
+    private double radius;
+
+    private double height;
+
+    private double width;
+
+    private int arcDivisor;
+
+    private double labelMargin;
+
+    private double angleStepDegrees;
+
+    private Point arcCenter;
+
+    private Point chordMidPoint;
+
+    private Point startPoint;
+
+    private Point endPoint;
+
+    private double startAngleOffset;
+
+    private double startAngle;
+
+    private double endAngleOffset;
+
+    private double endAngle;
+
+    private double angleStep;
+
+    private Solid partSolid;
+
+    public string Label;
+
+    public Part Part;
+
+    public List<Point> OuterEndPoints;
+
+    public List<Point> InnerEndPoints;
+
+    public List<Point> InnerCenterPoints;
+
+    public List<Point> OuterArcPoints;
+
+    public List<Point> InnerArcPoints;
+
+    public List<Point> OuterCenterPoints;
+
+    public DimensionDrawer()
+    {
+        this.Reset();
+    }
+
+    public void Reset()
+    {
+        this.Label = string.Empty;
+        this.radius = 0d;
+        this.height = 0d;
+        this.width = 0d;
+        this.Part = null;
+        this.OuterEndPoints = new List<Point>();
+        this.InnerEndPoints = new List<Point>();
+        this.InnerCenterPoints = new List<Point>();
+        this.OuterArcPoints = new List<Point>();
+        this.InnerArcPoints = new List<Point>();
+        this.OuterCenterPoints = new List<Point>();
+        this.arcDivisor = 0;
+        this.labelMargin = 2;
+        this.arcCenter = null;
+        this.chordMidPoint = null;
+        this.startPoint = null;
+        this.endPoint = null;
+        this.angleStepDegrees = 0.5;
+        this.startAngleOffset = 0;
+        this.startAngle = 0;
+        this.endAngleOffset = 0;
+        this.endAngle = 0;
+        this.angleStep = 0;
+        this.partSolid = null;
+    }
+
+    public void LoadReportProperties()
+    {
+        if (this.Part != null)
+        {
+            this.radius *= -1;
+
+            this.Part.GetReportProperty(StringTable.GetString(16521), ref height);
+            this.Part.GetReportProperty(StringTable.GetString(16539), ref width);
+            this.Part.GetReportProperty(StringTable.GetString(16612), ref arcDivisor);
+            this.Part.GetReportProperty(StringTable.GetString(16628), ref radius);
+        }
+    }
+
+    public void ComputeLabelMargin()
+    {
+        double num = this.radius;
+        double num2 = 0.0;
+        if (num < num2)
+        {
+            num *= -1.0;
+        }
+        double num3 = this.endAngle - this.startAngle;
+        int num4 = this.arcDivisor;
+        if (this.Part is PolyBeam)
+        {
+            num4 = 300;
+        }
+        double num5 = Math.Cos(num3 / (double)num4 / 2.0) * num;
+        double num6 = Math.Abs(num) - Math.Abs(num5);
+        this.labelMargin = num6 + 0.26;
+    }
+
+    private void ComputeArcGeometry(Model model, Part part)
+    {
+        Point point;
+        Point point2;
+        if (model != null && part != null)
+        {
+            Point point3;
+            LineSegment line;
+            PolyBeam polyBeam = part as PolyBeam;
+            SetPlane setPlane;
+            if (polyBeam != null)
+            {
+                PolyBeam polyBeam2 = (part as PolyBeam);
+                if (polyBeam2.Contour.ContourPoints.Count >= 3)
+                {
+                    setPlane = new SetPlane(model);
+                    setPlane.AddModelObjects(new ModelObject[]
+                {
+                    polyBeam2
+                });
+                    setPlane.Begin((Point)polyBeam2.Contour.ContourPoints[0], new Vector((Point)polyBeam2.Contour.ContourPoints[1] - (Point)polyBeam2.Contour.ContourPoints[0]), new Vector((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1] - (Point)polyBeam2.Contour.ContourPoints[0]));
+                    double num = ((Point)polyBeam2.Contour.ContourPoints[1]).X / 2;
+                    point = new Point(num, -5000.0, 0.0);
+                    point2 = new Point(num, 5000.0, 0.0);
+                    setPlane.AddPoints(new Point[]
+                {
+                    point
+                });
+                    setPlane.AddPoints(new Point[]
+                {
+                    point2
+                });
+                    setPlane.End();
+                    SetPlane setPlane2 = new SetPlane(model);
+                    setPlane2.AddModelObjects(new ModelObject[]
+                {
+                    polyBeam2
+                });
+                    setPlane2.Begin((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1], new Vector((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 2] - (Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1]), new Vector((Point)polyBeam2.Contour.ContourPoints[0] - (Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1]));
+                    double num2 = ((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 2]).X / 2.0;
+                    point3 = new Point(num2, -5000.0, 0.0);
+                    Point pt2 = new Point(num2, 5000.0, 0.0);
+                    setPlane2.AddPoints(new Point[]
+                {
+                    point3
+                });
+                    setPlane2.AddPoints(new Point[]
+                {
+                    pt2
+                });
+                    setPlane2.End();
+                    line = null;
+                    line = Intersection.LineToLine(new Line(point, point2), new Line(point3, pt2));
+                    if (line != null)
+                    {
+                        this.startPoint = new Point((Point)polyBeam2.Contour.ContourPoints[0]);
+                        this.endPoint = new Point((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1]);
+                        this.chordMidPoint = new Point(this.startPoint.X + (this.endPoint.X - this.startPoint.X) / 2.0, this.startPoint.Y + (this.endPoint.Y - this.startPoint.Y) / 2.0, this.startPoint.Z + (this.endPoint.Z - this.startPoint.Z) / 2.0);
+                        this.arcCenter = new Point(line.Point1);
+                        this.radius = Distance.PointToPoint(this.startPoint, this.arcCenter);
+                    }
+                    return;
+                }
+            }
+                    Beam beam = part as Beam;
+            if (beam != null)
+            {
+                Point point4;
+                Point point5;
+                bool bool_ = this.IsHeightAlongZ(model);
+                double num3 = 0.0;
+                this.Part.GetReportProperty(StringTable.GetString(16628), ref num3);
+                SetPlane setPlane3 = new SetPlane(model);
+                setPlane3.AddModelObjects(new ModelObject[]
+            {
+                beam
+            });
+                CoordinateSystem coordinateSystem = beam.GetCoordinateSystem();
+                double x = coordinateSystem.AxisX.X;
+                point4 = new Point(0.0, 0.0, 0.0);
+                point5 = new Point(0.0, 0.0, 0.0);
+                setPlane3.AddPoints(new Point[]
+            {
+                point4
+            });
+                setPlane3.AddPoints(new Point[]
+            {
+                point5
+            });
+                setPlane3.Begin(coordinateSystem.Origin, coordinateSystem.AxisX, coordinateSystem.AxisY);
+                point4 = new Point(0.0, 0.0, 0.0);
+                point5 = new Point(x, 0.0, 0.0);
+                this.chordMidPoint = new Point(x / 2.0, 0.0, 0.0);
+                setPlane3.AddPoints(new Point[]
+            {
+                this.chordMidPoint
+            });
+                if (num3 < 0.0)
+                {
+                    this.startPoint = point4;
+                }
+                else
+                {
+                    this.startPoint = point5;
+                }
+                setPlane3.AddPoints(new Point[]
+            {
+                this.startPoint
+            });
+                if (num3 < 0.0)
+                {
+                    this.endPoint = point5;
+                }
+                else
+                {
+                    this.endPoint = point4;
+                }
+                setPlane3.AddPoints(new Point[]
+            {
+                this.endPoint
+            });
+                num3 *= -1.0;
+                double num4 = point5.X / 2.0;
+                double num5 = Math.Sqrt(num3 * num3 - num4 * num4);
+                if (num3 < 0.0)
+                {
+                    num5 *= -1.0;
+                }
+                if (bool_)
+                {
+                    this.arcCenter = new Point(num4, 0.0, num5);
+                }
+                else
+                {
+                    this.arcCenter = new Point(num4, num5, 0.0);
+                }
+                setPlane3.AddPoints(new Point[]
+            {
+                this.arcCenter
+            });
+                setPlane3.End();
+            }
+        }
+    }
+
+    private Point FindNearestVertex(Point point, Solid solid)
+    {
+        Point result = null;
+        if (solid != null)
+        {
+            if (!(point == null))
+            {
+                double num = double.MaxValue;
+                FaceEnumerator faceEnumerator = solid.GetFaceEnumerator();
+                while (faceEnumerator.MoveNext())
+                {
+                    Face current = faceEnumerator.Current;
+                    if (current != null)
+                    {
+                        LoopEnumerator loopEnumerator = current.GetLoopEnumerator();
+                        while (loopEnumerator.MoveNext())
+                        {
+                            Loop current2 = loopEnumerator.Current;
+                            if (current2 != null)
+                            {
+                                VertexEnumerator vertexEnumerator = current2.GetVertexEnumerator();
+                                while (vertexEnumerator.MoveNext())
+                                {
+                                    Point current3 = vertexEnumerator.Current;
+                                    if (current3 != null)
+                                    {
+                                        double num2 = Distance.PointToPoint(current3, point);
+                                        if (num2 < num)
+                                        {
+                                            num = num2;
+                                            result = current3;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                return result;
+            }
+        }
+        return null;
+    }
+
+    private bool IsHeightAlongZ(Model model)
+    {
+        bool result = true;
+        if (this.Part != null)
+        {
+            if (this.radius != 0.0)
+            {
+                this.LoadReportProperties();
+                SetPlane setPlane = new SetPlane(model);
+                setPlane.AddModelObjects(new ModelObject[]
+                {
+                    this.Part
+                });
+                CoordinateSystem coordinateSystem = this.Part.GetCoordinateSystem();
+                setPlane.Begin(coordinateSystem.Origin, coordinateSystem.AxisX, coordinateSystem.AxisY);
+                Solid solid = this.Part.GetSolid();
+                double lhs = System.Math.Abs(solid.MaximumPoint.Z - solid.MinimumPoint.Z);
+                double rhs = System.Math.Abs(solid.MaximumPoint.Y - solid.MinimumPoint.Y);
+                if (Compare.EQ(lhs, this.height))
+                {
+                    result = false;
+                }
+                else
+                {
+                    if (Compare.EQ(rhs, this.width))
+                    {
+                        result = true;
+                    }
+                }
+                setPlane.RemoveModelObjects(new ModelObject[]
+                {
+                    this.Part
+                });
+                setPlane.End();
+            }
+        }
+        return result;
+    }
+
+    private void CollectDimensionPoints(DrawTools.CDG_DimensionLineSide diameterLineSide, double thickness, ref SetPlane plane)
+    {
+        Point pt = null;
+        Point pt2 = null;
+        bool flag = false;
+        ArrayList arrayList = new ArrayList();
+        this.ComputeLabelMargin();
+        double num2;
+        if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
+        {
+            num2 = System.Math.Abs(this.radius) - thickness / 2.0 + this.labelMargin;
+        }
+        else
+        {
+            if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
+            {
+                num2 = System.Math.Abs(this.radius) + thickness / 2.0 - this.labelMargin;
+            }
+            else
+            {
+                num2 = System.Math.Abs(this.radius);
+            }
+        }
+        for (double num = this.startAngle; num < this.endAngle + this.angleStep; num += this.angleStep)
+        {
+            double num3 = num2 * System.Math.Cos(num);
+            double num4 = num2 * System.Math.Sin(num);
+            Point segmentStart = new Point(this.arcCenter.X - num3, this.arcCenter.Y + num4, 0.0);
+            num3 = num2 * System.Math.Cos(num + this.angleStep);
+            num4 = num2 * System.Math.Sin(num + this.angleStep);
+            Point segmentEnd = new Point(this.arcCenter.X - num3, this.arcCenter.Y + num4, 0.0);
+            LineSegment lineSegment = new LineSegment(segmentStart, segmentEnd);
+            arrayList.Clear();
+            arrayList = this.partSolid.Intersect(lineSegment);
+            if (arrayList.Count > 0)
+            {
+                if (!flag)
+                {
+                    pt = (Point)arrayList[0];
+                    flag = true;
+                    pt2 = (Point)arrayList[0];
+                }
+                else
+                {
+                    pt2 = (Point)arrayList[arrayList.Count - 1];
+                }
+            }
+        }
+        if (pt != null)
+        {
+            if (pt2 != null)
+            {
+                if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER || diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
+                {
+                    Point solidCutPoint = this.FindNearestVertex(pt, this.partSolid);
+                    Point solidCutPoint2 = this.FindNearestVertex(pt2, this.partSolid);
+                    if (solidCutPoint != null)
+                    {
+                        pt = solidCutPoint;
+                    }
+                    if (solidCutPoint2 != null)
+                    {
+                        pt2 = solidCutPoint2;
+                    }
+                    plane.AddPoints(new Point[]
+                    {
+                        pt
+                    });
+                    plane.AddPoints(new Point[]
+                    {
+                        pt2
+                    });
+                }
+                if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
+                {
+                    this.InnerEndPoints.Add(pt);
+                    this.InnerEndPoints.Add(pt2);
+                }
+                if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
+                {
+                    this.OuterEndPoints.Add(pt);
+                    this.OuterEndPoints.Add(pt2);
+                }
+                if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
+                {
+                    num2 = System.Math.Abs(this.radius) - thickness / 2.0;
+                }
+                else
+                {
+                    if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
+                    {
+                        num2 = System.Math.Abs(this.radius) + thickness / 2.0;
+                    }
+                    else
+                    {
+                        num2 = System.Math.Abs(this.radius);
+                    }
+                }
+                Point arcPoint = null;
+                Point arcPoint2 = null;
+                Point arcPoint3 = null;
+                double num8 = System.Math.Abs(this.endAngle - this.startAngle) / 4.0;
+                double angle = this.startAngle + num8;
+                double num5 = num2 * System.Math.Cos(angle);
+                double num6 = num2 * System.Math.Sin(angle);
+                arcPoint = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
+                plane.AddPoints(new Point[]
+                {
+                    arcPoint
+                });
+                angle = this.startAngle + num8 * 2.0;
+                num5 = num2 * System.Math.Cos(angle);
+                num6 = num2 * System.Math.Sin(angle);
+                arcPoint2 = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
+                plane.AddPoints(new Point[]
+                {
+                    arcPoint2
+                });
+                angle = this.startAngle + num8 * 3.0;
+                num5 = num2 * System.Math.Cos(angle);
+                num6 = num2 * System.Math.Sin(angle);
+                arcPoint3 = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
+                plane.AddPoints(new Point[]
+                {
+                    arcPoint3
+                });
+                if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
+                {
+                    this.InnerArcPoints.Add(arcPoint);
+                    this.InnerArcPoints.Add(arcPoint2);
+                    this.InnerArcPoints.Add(arcPoint3);
+                }
+                else
+                {
+                    if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
+                    {
+                        this.OuterArcPoints.Add(arcPoint);
+                        this.OuterArcPoints.Add(arcPoint2);
+                        this.OuterArcPoints.Add(arcPoint3);
+                    }
+                }
+            }
+        }
+    }
+
+    public void Draw(Model model, Tekla.Structures.Drawing.View view, Part part, int innerDiameter, int outerDiameter, int bothDiameters)
+    {
+        if (model != null && view != null && part != null)
+        {
+            this.ComputeArcGeometry(model, part);
+            if (this.arcCenter != null)
+            {
+                if (this.chordMidPoint != null)
+                {
+                    Point displayCoordinateSystem = view.DisplayCoordinateSystem.Origin;
+                    SetPlane setPlane = new SetPlane(model);
+                    setPlane.AddPoints(new Point[]
+                    {
+                        this.arcCenter
+                    });
+                    setPlane.AddPoints(new Point[]
+                    {
+                        this.chordMidPoint
+                    });
+                    setPlane.AddPoints(new Point[]
+                    {
+                        this.startPoint
+                    });
+                    setPlane.AddPoints(new Point[]
+                    {
+                        this.endPoint
+                    });
+                    setPlane.AddPoints(new Point[]
+                    {
+                        displayCoordinateSystem
+                    });
+                    setPlane.Begin(view.ViewCoordinateSystem.Origin, view.ViewCoordinateSystem.AxisX, view.ViewCoordinateSystem.AxisY);
+                    SetPlane setPlane2 = new SetPlane(model);
+                    setPlane2.AddPoints(new Point[]
+                    {
+                        this.arcCenter
+                    });
+                    setPlane2.AddPoints(new Point[]
+                    {
+                        this.chordMidPoint
+                    });
+                    setPlane2.AddPoints(new Point[]
+                    {
+                        this.startPoint
+                    });
+                    setPlane2.AddPoints(new Point[]
+                    {
+                        this.endPoint
+                    });
+                    setPlane2.AddPoints(new Point[]
+                    {
+                        displayCoordinateSystem
+                    });
+                    setPlane2.Begin(this.arcCenter, new Vector(this.chordMidPoint - this.arcCenter), new Vector(this.endPoint - this.arcCenter));
+                    Solid solid = part.GetSolid();
+                    double num = System.Math.Min(System.Math.Abs(displayCoordinateSystem.Z - solid.MinimumPoint.Z), System.Math.Abs(displayCoordinateSystem.Z - solid.MaximumPoint.Z));
+                    num += 0.26;
+                    if (solid.MinimumPoint.Z < displayCoordinateSystem.Z && solid.MaximumPoint.Z < displayCoordinateSystem.Z)
+                    {
+                        displayCoordinateSystem.Z -= num;
+                    }
+                    else
+                    {
+                        if (solid.MinimumPoint.Z > displayCoordinateSystem.Z && solid.MaximumPoint.Z > displayCoordinateSystem.Z)
+                        {
+                            displayCoordinateSystem.Z += num;
+                        }
+                    }
+                    this.arcCenter.Z = displayCoordinateSystem.Z;
+                    this.chordMidPoint.Z = displayCoordinateSystem.Z;
+                    this.startPoint.Z = displayCoordinateSystem.Z;
+                    this.endPoint.Z = displayCoordinateSystem.Z;
+                    SetPlane setPlane3 = new SetPlane(model);
+                    setPlane3.AddPoints(new Point[]
+                    {
+                        this.arcCenter
+                    });
+                    setPlane3.AddPoints(new Point[]
+                    {
+                        this.chordMidPoint
+                    });
+                    setPlane3.AddPoints(new Point[]
+                    {
+                        this.startPoint
+                    });
+                    setPlane3.AddPoints(new Point[]
+                    {
+                        this.endPoint
+                    });
+                    setPlane3.AddPoints(new Point[]
+                    {
+                        displayCoordinateSystem
+                    });
+                    setPlane3.Begin(new Point(this.arcCenter.X, this.arcCenter.Y, displayCoordinateSystem.Z), new Vector(this.chordMidPoint - this.arcCenter), new Vector(this.endPoint - this.arcCenter));
+                    Vector vector = new Vector(new Point(this.endPoint - this.startPoint));
+                    Vector v2 = new Vector(new Point(this.arcCenter - this.startPoint));
+                    SetPlane setPlane4 = new SetPlane(model);
+                    setPlane4.AddPoints(new Point[]
+                    {
+                        this.arcCenter
+                    });
+                    setPlane4.AddPoints(new Point[]
+                    {
+                        this.startPoint
+                    });
+                    setPlane4.AddPoints(new Point[]
+                    {
+                        this.endPoint
+                    });
+                    setPlane4.AddPoints(new Point[]
+                    {
+                        this.chordMidPoint
+                    });
+                    setPlane4.Begin(this.startPoint, vector, v2);
+                    Vector vector2 = new Vector(new Point(new Point(this.arcCenter.X + 1000.0, this.arcCenter.Y, this.arcCenter.Z) - this.arcCenter));
+                    Vector v3 = new Vector(new Point(this.chordMidPoint - this.arcCenter));
+                    SetPlane setPlane5 = new SetPlane(model);
+                    setPlane5.AddPoints(new Point[]
+                    {
+                        this.arcCenter
+                    });
+                    setPlane5.AddPoints(new Point[]
+                    {
+                        this.startPoint
+                    });
+                    setPlane5.AddPoints(new Point[]
+                    {
+                        this.endPoint
+                    });
+                    setPlane5.AddPoints(new Point[]
+                    {
+                        this.chordMidPoint
+                    });
+                    setPlane5.Begin(this.arcCenter, vector2, v3);
+                    this.partSolid = part.GetSolid();
+                    Point lowerLeft = new Point(this.partSolid.MinimumPoint.X, this.partSolid.MinimumPoint.Y, 0.0);
+                    Point lowerRight = new Point(this.partSolid.MaximumPoint.X, this.partSolid.MinimumPoint.Y, 0.0);
+                    lowerLeft.X -= 10.0;
+                    lowerLeft.Y -= 10.0;
+                    lowerRight.X += 10.0;
+                    lowerRight.Y -= 10.0;
+                    double num2 = System.Math.Abs(this.arcCenter.X - lowerLeft.X);
+                    double num3 = System.Math.Abs(lowerLeft.Y - this.arcCenter.Y);
+                    this.startAngleOffset = System.Math.Tan(num2 / num3);
+                    this.startAngle = Constants.DEG_TO_RAD * 90.0 - this.startAngleOffset;
+                    double num4 = System.Math.Abs(this.arcCenter.X - lowerRight.X);
+                    double num5 = System.Math.Abs(lowerRight.Y - this.arcCenter.Y);
+                    this.endAngleOffset = System.Math.Tan(num4 / num5);
+                    this.endAngle = Constants.DEG_TO_RAD * 90.0 + this.endAngleOffset;
+                    this.angleStep = this.angleStepDegrees * Constants.DEG_TO_RAD;
+                    double d2 = this.startAngle + (this.endAngle - this.startAngle) / 2.0;
+                    double value = System.Math.Max(this.height, this.width) + 100.0;
+                    double num6 = (System.Math.Abs(this.radius) + value) * System.Math.Cos(d2);
+                    double num7 = (System.Math.Abs(this.radius) + value) * System.Math.Sin(d2);
+                    Point point = new Point(this.arcCenter.X - num6, this.arcCenter.Y + num7, 0.0);
+                    Point point2 = new Point(this.arcCenter.X - num6, this.arcCenter.Y + num7, 100.0);
+                    SetPlane setPlane6 = new SetPlane(model);
+                    setPlane6.AddPoints(new Point[]
+                    {
+                        this.arcCenter
+                    });
+                    setPlane6.AddPoints(new Point[]
+                    {
+                        point
+                    });
+                    setPlane6.AddPoints(new Point[]
+                    {
+                        point2
+                    });
+                    setPlane6.Begin(this.arcCenter, new Vector(point - this.arcCenter), new Vector(point2 - this.arcCenter));
+                    ArrayList arrayList = pelnovel.Intersect.IntersectAllFaces(this.partSolid, this.arcCenter, point, point2);
+                    setPlane6.End();
+                    double num8 = double.MaxValue;
+                    double num9 = double.MinValue;
+                    if (arrayList.Count > 0)
+                    {
+                        foreach (Point item in (arrayList[0] as ArrayList))
+                        {
+                            if (item != null)
+                            {
+                                if (item.X < num8)
+                                {
+                                    num8 = item.X;
+                                }
+                                if (item.X > num9)
+                                {
+                                    num9 = item.X;
+                                }
+                            }
+                        }
+                    }
+                    double num11 = System.Math.Abs(num9 - num8);
+                    if (innerDiameter > 0 || bothDiameters > 0)
+                    {
+                        this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.INNER, num11, ref setPlane5);
+                        if (this.InnerEndPoints.Count == 0 || this.InnerArcPoints.Count == 0)
+                        {
+                            DrawTools.Core.Logger.GetInstance().AddWarning(StringTable.GetString(16637), DrawTools.Core.LogItemInformationType.NOTHING);
+                        }
+                        for (int i = 0; i < this.InnerEndPoints.Count; i++)
+                        {
+                            setPlane4.AddPoints(new Point[]
+                            {
+                                this.InnerEndPoints[i]
+                            });
+                            setPlane3.AddPoints(new Point[]
+                            {
+                                this.InnerEndPoints[i]
+                            });
+                            setPlane2.AddPoints(new Point[]
+                            {
+                                this.InnerEndPoints[i]
+                            });
+                            setPlane.AddPoints(new Point[]
+                            {
+                                this.InnerEndPoints[i]
+                            });
+                        }
+                        for (int i = 0; i < this.InnerArcPoints.Count; i++)
+                        {
+                            setPlane4.AddPoints(new Point[]
+                            {
+                                this.InnerArcPoints[i]
+                            });
+                            setPlane3.AddPoints(new Point[]
+                            {
+                                this.InnerArcPoints[i]
+                            });
+                            setPlane2.AddPoints(new Point[]
+                            {
+                                this.InnerArcPoints[i]
+                            });
+                            setPlane.AddPoints(new Point[]
+                            {
+                                this.InnerArcPoints[i]
+                            });
+                        }
+                    }
+                    if (outerDiameter > 0 || bothDiameters > 0)
+                    {
+                        this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.OUTER, num11, ref setPlane5);
+                        if (this.OuterEndPoints.Count == 0 || this.OuterArcPoints.Count == 0)
+                        {
+                            DrawTools.Core.Logger.GetInstance().AddWarning(StringTable.GetString(16423), DrawTools.Core.LogItemInformationType.NOTHING);
+                        }
+                        for (int i = 0; i < this.OuterEndPoints.Count; i++)
+                        {
+                            setPlane4.AddPoints(new Point[]
+                            {
+                                this.OuterEndPoints[i]
+                            });
+                            setPlane3.AddPoints(new Point[]
+                            {
+                                this.OuterEndPoints[i]
+                            });
+                            setPlane2.AddPoints(new Point[]
+                            {
+                                this.OuterEndPoints[i]
+                            });
+                            setPlane.AddPoints(new Point[]
+                            {
+                                this.OuterEndPoints[i]
+                            });
+                        }
+                        for (int i = 0; i < this.OuterArcPoints.Count; i++)
+                        {
+                            setPlane4.AddPoints(new Point[]
+                            {
+                                this.OuterArcPoints[i]
+                            });
+                            setPlane3.AddPoints(new Point[]
+                            {
+                                this.OuterArcPoints[i]
+                            });
+                            setPlane2.AddPoints(new Point[]
+                            {
+                                this.OuterArcPoints[i]
+                            });
+                            setPlane.AddPoints(new Point[]
+                            {
+                                this.OuterArcPoints[i]
+                            });
+                        }
+                    }
+                    if (bothDiameters > 0)
+                    {
+                        this.InnerCenterPoints.Clear();
+                        this.OuterCenterPoints.Clear();
+                        if (this.InnerEndPoints.Count > 0 && this.InnerEndPoints.Count == this.OuterEndPoints.Count && this.InnerArcPoints.Count > 0 && this.InnerArcPoints.Count == this.OuterArcPoints.Count)
+                        {
+                            for (int i = 0; i < this.InnerEndPoints.Count; i++)
+                            {
+                                Point point3 = this.InnerEndPoints[i];
+                                Point point4 = this.OuterEndPoints[i];
+                                double num12 = (point4.X - point3.X) / 2.0;
+                                double num13 = (point4.Y - point3.Y) / 2.0;
+                                double num14 = (point4.Z - point3.Z) / 2.0;
+                                Point item2 = new Point(point3.X + num12, point3.Y + num13, point3.Z + num14);
+                                this.InnerCenterPoints.Add(item2);
+                            }
+                            for (int i = 0; i < this.InnerArcPoints.Count; i++)
+                            {
+                                Point point5 = this.InnerArcPoints[i];
+                                Point point6 = this.OuterArcPoints[i];
+                                double num13 = (point6.X - point5.X) / 2.0;
+                                double num14 = (point6.Y - point5.Y) / 2.0;
+                                double num15 = (point6.Z - point5.Z) / 2.0;
+                                Point item3 = new Point(point5.X + num13, point5.Y + num14, point5.Z + num15);
+                                this.OuterCenterPoints.Add(item3);
+                            }
+                        }
+                        else
+                        {
+                            DrawTools.Core.Logger.GetInstance().AddWarning(StringTable.GetString(16393), DrawTools.Core.LogItemInformationType.NOTHING);
+                        }
+                        for (int i = 0; i < this.InnerCenterPoints.Count; i++)
+                        {
+                            setPlane5.AddPoints(new Point[]
+                            {
+                                this.InnerCenterPoints[i]
+                            });
+                            setPlane4.AddPoints(new Point[]
+                            {
+                                this.InnerCenterPoints[i]
+                            });
+                            setPlane3.AddPoints(new Point[]
+                            {
+                                this.InnerCenterPoints[i]
+                            });
+                            setPlane2.AddPoints(new Point[]
+                            {
+                                this.InnerCenterPoints[i]
+                            });
+                            setPlane.AddPoints(new Point[]
+                            {
+                                this.InnerCenterPoints[i]
+                            });
+                        }
+                        for (int i = 0; i < this.OuterCenterPoints.Count; i++)
+                        {
+                            setPlane5.AddPoints(new Point[]
+                            {
+                                this.OuterCenterPoints[i]
+                            });
+                            setPlane4.AddPoints(new Point[]
+                            {
+                                this.OuterCenterPoints[i]
+                            });
+                            setPlane3.AddPoints(new Point[]
+                            {
+                                this.OuterCenterPoints[i]
+                            });
+                            setPlane2.AddPoints(new Point[]
+                            {
+                                this.OuterCenterPoints[i]
+                            });
+                            setPlane.AddPoints(new Point[]
+                            {
+                                this.OuterCenterPoints[i]
+                            });
+                        }
+                    }
+                    setPlane5.End();
+                    setPlane4.End();
+                    setPlane3.End();
+                    setPlane2.End();
+                    setPlane.End();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using Tekla.Structures.Drawing;
+using DrawTools;
+using DrawTools.Core;
+using Tekla.Structures.Model;
+using System.Collections.Generic;
+
+using System.Windows.Forms;
+
+internal sealed class ModelDrawingDefiner : DrawingDefinerBase
+{
+    private string drawingName;
+    private List<string> nameOfFile = new List<string>();
+    private List<string> fromDefFolderPath = new List<string>();
+
+    public ModelDrawingDefiner()
+    {
+        udaProgramNameValue = WizardDefs.ProgramName;
+        WizardDefs.ReadFromFile();
+        WizardDefs.SaveToFile();
+    }
+    
+    private WizardDefs WizardDefs
+    {
+        get { return WizardDefs.GetInstance(); }
+    }
+
+    public List<string> Extensions
+    {
+        get { return this.nameOfFile; }
+    }
+    public List<string> FilePaths
+    {
+        get { return this.fromDefFolderPath; }
+    }
+
+    public override void DoIt(Tekla.Structures.Drawing.Drawing drw, bool saveWorkInTool)
+    {
+        if (new Tekla.Structures.Model.Model() != null)
+        {
+            if (drw != null && drw.Name.Length > 0)
+            {
+                this.drawingName = drw.Name;
+
+                this.fromDefFolderPath.Clear();
+                this.nameOfFile.Clear();
+
+                FindExactDefFile();
+                GetDefPathes();
+            }
+        }
+    }
+
+
+    private void FindExactDefFile()
+    {
+        bool found = false;
+        string configuration = string.Empty;
+        for (int i = 0; i < WizardDefs.lstNameOfDrawing.Count; i++)
+        {
+            if (found)
+                continue;
+
+            string[] arraicOfNames = WizardDefs.lstNameOfDrawing[i].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int j = 0; j < arraicOfNames.Length; j++)
+            {
+                if (this.drawingName.Equals(arraicOfNames[j].Trim()))
+                {
+                    try
+                    {
+                        configuration = WizardDefs.lstConfiguration[i];
+                        found = true;
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+        }
+
+        if (found)
+        {
+            string[] arraicOfPaths = configuration.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int j = 0; j < arraicOfPaths.Length; j++)
+            {
+                this.fromDefFolderPath.Add(arraicOfPaths[j].Trim());
+            }
+        }
+    }
+    
+    private void GetDefPathes()
+    {
+        foreach (string path in this.fromDefFolderPath)
+        {
+            string[] arraicOfNames = path.Split(new char[] { '\\' });
+            string[] exactlyName = arraicOfNames[arraicOfNames.Length - 1].Split(new char[] {'.'});
+            string str = exactlyName[exactlyName.Length - 1];
+            if (str.Length > 0)
+            {
+                str = str.ToLower();
+                this.nameOfFile.Add(str);
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+internal class NamedCount
+{
+	public string Label;
+
+	public int Count;
+}
