@@ -14,7 +14,6 @@ using Tekla.Structures.Model.UI;
 using Tekla.Structures.Filtering;
 using Tekla.Structures.Filtering.Categories;
 using DrawTools.Core;
-using DrawTools.Core.TeklaComponentHandler;
 
 using DrawTools;
 

@@ -6,6 +6,7 @@ using System.Text;
 using pelnovel;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using Model = Tekla.Structures.Model.Model;
 using Tekla.Structures.Solid;
 
 internal class DimensionDrawer

@@ -1,8 +1,5 @@
 using Tekla.Structures.Drawing;
 using System.Windows.Forms;
-using cs_drawing_lib;
-using cs_basic_lib;
-using cs_library;
 using pelnovel;
 
 namespace DrawTools

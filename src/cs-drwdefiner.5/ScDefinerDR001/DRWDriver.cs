@@ -7,7 +7,7 @@ using Tekla.Structures.Geometry3d;
 using drawing = Tekla.Structures.Drawing;
 using DrawTools;
 using DrawTools.Core;
-using DrawTools.Core.Constants;
+using static DrawTools.Core.Constants;
 
 
 internal sealed class SymbolPlacer : DrawingDefinerBase
@@ -678,7 +678,7 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 			if (lineV != null && (Point)lineV != null)
 			{
 				Point projectp = Projection.PointToPlane(p, ParentPlane);
-				Point pInter = Intersection.LineSegmentToPlane(new LineSegment()
+				Point pInter = Tekla.Structures.Geometry3d.Intersection.LineSegmentToPlane(new LineSegment()
 				{
 					Point1 = p + (lineV.GetNormal() * (symbolScaleOff * 2)),
 					Point2 = p - (lineV.GetNormal() * (symbolScaleOff * 2))

@@ -3,7 +3,6 @@ using System.Collections;
 using DrawTools;
 using Drawings=Tekla.Structures.Drawing;
 using Tekla.Structures.Drawing;
-using pelnovel.Extensions;
 using pelnovel;
 using Tekla.Structures;
 using DrawTools.Core;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Tekla.Structures;
 using Tekla.Structures.Model;
+using Model = Tekla.Structures.Model.Model;
 using Tekla.Structures.Drawing;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Tekla.Structures.Geometry3d;

@@ -6,6 +6,7 @@ using System.Linq;
 using Tekla.Structures.Drawing;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
+using Model = Tekla.Structures.Model.Model;
 using Tekla.Structures.Filtering.Categories;
 using DrawTools.Core;
 using pelnovel;

@@ -168,6 +168,14 @@ namespace DrawTools
         {
             SetGeneralSettingsValues();
 
+            UserRoleConfigurationElement activeSessionUserRoleConfigurationElement = _currentMasterSettings.RetrieveActiveSessionUserRoleConfigurationElement();
+            if (activeSessionUserRoleConfigurationElement != null)
+            {
+                activeSessionUserRoleConfigurationElement.Options = options;
+                activeSessionUserRoleConfigurationElement.WhichDrawings = whichDrawings;
+                activeSessionUserRoleConfigurationElement.WindowGeometry = windowGeometry;
+            }
+
             _currentMasterSettings.InsertApplicationElementValue(StringTable.GetString(26034), programName);
             _currentMasterSettings.InsertApplicationElementValue(StringTable.GetString(26046), versionNumber);
 

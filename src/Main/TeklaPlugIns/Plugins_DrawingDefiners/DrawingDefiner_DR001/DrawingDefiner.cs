@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using DrawTools;
 using DrawTools.Core;
-using DrawTools.Core.Constants;
+using static DrawTools.Core.Constants;
 using Tekla.Structures.Drawing;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;

@@ -1,5 +1,5 @@
 internal enum ToggleState { Off, On, Undefined = 999 };
-internal enum Quadrant { First, Second, Third, Fourth };
+internal enum Quadrant { X, Y, MaxX, MaxY };
 
 namespace DrawTools.Core
 {

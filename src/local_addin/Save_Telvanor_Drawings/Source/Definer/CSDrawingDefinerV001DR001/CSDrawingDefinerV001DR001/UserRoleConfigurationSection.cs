@@ -5,6 +5,8 @@ namespace DrawTools
 {
     public class UserRoleConfigurationSection : ConfigurationSection
     {
+        public const string SECTION_NAME = "userRoles";
+
         [ConfigurationProperty("userRoles")]
         [ConfigurationCollection(typeof(UserRoleConfigurationElementCollection), AddItemName = "add", ClearItemsName = "clear", RemoveItemName = "remove")]
         public UserRoleConfigurationElementCollection UserRoles
