@@ -200,15 +200,4 @@ namespace Tekla.Structures.Model
 
         public Polygon() { }
     }
-
-    /// <summary>Only named by the program as the outer class of weldStructureData.</summary>
-    public class Connection
-    {
-        internal Connection() { }
-
-        public class weldStructureData
-        {
-            internal weldStructureData() { }
-        }
-    }
 }

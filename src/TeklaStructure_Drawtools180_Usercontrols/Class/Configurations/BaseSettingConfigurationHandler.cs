@@ -39,7 +39,7 @@ namespace DrawTools
         public bool OpenConfiguration(string file)
         {
             bool success = false;
-            string filePath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), file);
+            string filePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), file);
             try
             {
                 // For a specific file
