@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using DrawTools;
 using DrawTools.Core;
@@ -21,6 +22,9 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
 
     private DrawingHandler drawingHandler;
     private int mode;
+
+    private double[] distances = new double[4];
+    private double[] steps = new double[4];
 
     /// <summary>
     /// Constructor.
@@ -139,23 +143,14 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
     {
         bool changed = false;
         double scale = DrawTools.Core.TeklaComponentHandler.Drawings.View.GetView(ref view).Scale;
+        this.distances[Bottom] = this.Defs.StartDistanceHorizontalDimensionLineBottom * scale;
+        this.distances[Top] = this.Defs.StartDistanceHorizontalDimensionLineTop * scale;
+        this.distances[Left] = this.Defs.StartDistanceVerticalDimensionLineLeft * scale;
+        this.distances[Right] = this.Defs.StartDistanceVerticalDimensionLineRight * scale;
+        this.steps[Bottom] = this.steps[Top] = this.Defs.StepDistanceHorizontalDimensionLine * scale;
+        this.steps[Left] = this.steps[Right] = this.Defs.StepDistanceVerticalDimensionLine * scale;
 
-        double[] distances = new double[]
-        {
-            this.Defs.StartDistanceHorizontalDimensionLineBottom * scale,
-            this.Defs.StartDistanceHorizontalDimensionLineTop * scale,
-            this.Defs.StartDistanceVerticalDimensionLineLeft * scale,
-            this.Defs.StartDistanceVerticalDimensionLineRight * scale
-        };
-        double[] steps = new double[]
-        {
-            this.Defs.StepDistanceHorizontalDimensionLine * scale,
-            this.Defs.StepDistanceHorizontalDimensionLine * scale,
-            this.Defs.StepDistanceVerticalDimensionLine * scale,
-            this.Defs.StepDistanceVerticalDimensionLine * scale
-        };
-
-        List<Point> contour = this.GetContour(model, mainPart);
+        List<Point> contour = this.GetContour(mainPart);
         List<LineSegment> contourLines = GetLinesFromContourPoints(contour);
         Point min = new Point(contour[0].X, contour[0].Y, 0);
         Point max = new Point(contour[0].X, contour[0].Y, 0);
@@ -170,19 +165,10 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
         // Contour: the vertices seen from each side, where they add more than the two extremes
         for (int side = Bottom; side <= Right; side++)
         {
-            List<Point> sidePoints = new List<Point>();
-            foreach (Point point in contour)
+            PointList points = GetSortedPoints(contour.FindAll(point => IsVisibleFromSide(point, side, contourLines)), side);
+            if (points.Count > 2)
             {
-                if (IsVisibleFromSide(point, side, contourLines))
-                {
-                    sidePoints.Add(point);
-                }
-            }
-
-            PointList points = GetSortedPoints(sidePoints, side);
-            if (points.Count > 2 && this.CreateDimensionLine(view, points, side, distances, steps))
-            {
-                changed = true;
+                changed |= this.CreateDimensionLine(view, points, side);
             }
         }
 
@@ -195,14 +181,8 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
 
             foreach (DL_Material material in this.materialRegister.GetSequencedDimlinesMaterials(this.Defs.RankingDimLines, true, true))
             {
-                if (this.CreatePartDimensionLine(view, horizontalLayout.GetTextPoints(material), new Point(min.X, min.Y, 0), new Point(max.X, min.Y, 0), Bottom, distances, steps))
-                {
-                    changed = true;
-                }
-                if (this.CreatePartDimensionLine(view, verticalLayout.GetTextPoints(material), new Point(min.X, min.Y, 0), new Point(min.X, max.Y, 0), Left, distances, steps))
-                {
-                    changed = true;
-                }
+                changed |= this.CreatePartDimensionLine(view, horizontalLayout.GetTextPoints(material), new Point(min.X, min.Y, 0), new Point(max.X, min.Y, 0), Bottom);
+                changed |= this.CreatePartDimensionLine(view, verticalLayout.GetTextPoints(material), new Point(min.X, min.Y, 0), new Point(min.X, max.Y, 0), Left);
             }
         }
 
@@ -211,59 +191,57 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
         {
             int horizontalSide = this.Defs.DrawHorTotalDimBottom ? Bottom : Top;
             double y = horizontalSide == Bottom ? min.Y : max.Y;
-            if (this.CreateDimensionLine(view, GetSortedPoints(new List<Point> { new Point(min.X, y, 0), new Point(max.X, y, 0) }, horizontalSide), horizontalSide, distances, steps))
-            {
-                changed = true;
-            }
+            changed |= this.CreateDimensionLine(view, GetSortedPoints(new List<Point> { new Point(min.X, y, 0), new Point(max.X, y, 0) }, horizontalSide), horizontalSide);
 
             int verticalSide = this.Defs.DrawVertTotalDimLeft ? Left : Right;
             double x = verticalSide == Left ? min.X : max.X;
-            if (this.CreateDimensionLine(view, GetSortedPoints(new List<Point> { new Point(x, min.Y, 0), new Point(x, max.Y, 0) }, verticalSide), verticalSide, distances, steps))
-            {
-                changed = true;
-            }
+            changed |= this.CreateDimensionLine(view, GetSortedPoints(new List<Point> { new Point(x, min.Y, 0), new Point(x, max.Y, 0) }, verticalSide), verticalSide);
         }
 
         return changed;
     }
 
     /// <summary>
-    /// Gets the section of the main part in the plane of the view, or the outline of its solid when no section is found.
+    /// Gets the outline of the main part's section in the plane of the view through the middle of the part,
+    /// or the outline of its solid when there is no section.
     /// </summary>
-    private List<Point> GetContour(Model model, Beam mainPart)
+    private List<Point> GetContour(Beam mainPart)
     {
-        CoordinateSystem coordinateSystem = mainPart.GetCoordinateSystem();
-        string axe = "X";
-        if (Math.Abs(coordinateSystem.AxisX.GetNormal().Z) > 0.7)
-        {
-            axe = "Z";
-        }
-        else if (Math.Abs(coordinateSystem.AxisY.GetNormal().Z) > 0.7)
-        {
-            axe = "Y";
-        }
+        Solid solid = mainPart.GetSolid();
+        Point min = solid.MinimumPoint;
+        Point max = solid.MaximumPoint;
+        Point center = new Point((min.X + max.X) / 2, (min.Y + max.Y) / 2, (min.Z + max.Z) / 2);
 
         List<Point> contour = new List<Point>();
-        GetSolidContourScan(model, mainPart, ref contour, axe);
-
-        Solid solid = mainPart.GetSolid();
-        bool insideSolid = contour.Count > 2;
-        foreach (Point point in contour)
+        double largestArea = 0.0;
+        foreach (object polygon in pelnovel.Intersect.IntersectAllFaces(solid, center, new Point(center.X + 100, center.Y, center.Z), new Point(center.X, center.Y + 100, center.Z)))
         {
-            if (point.X < solid.MinimumPoint.X - 1 || point.X > solid.MaximumPoint.X + 1 || point.Y < solid.MinimumPoint.Y - 1 || point.Y > solid.MaximumPoint.Y + 1)
+            List<Point> points = new List<Point>();
+            foreach (object item in (ArrayList)polygon)
             {
-                insideSolid = false;
+                Point point = item as Point;
+                if (point != null)
+                {
+                    points.Add(new Point(point.X, point.Y, 0));
+                }
+            }
+
+            double area = points.Count > 2 ? GetPolygonArea(GetLinesFromContourPoints(points)) : 0.0;
+            if (area > largestArea)
+            {
+                largestArea = area;
+                contour = points;
             }
         }
 
-        if (!insideSolid)
+        if (contour.Count < 3)
         {
             contour = new List<Point>
             {
-                new Point(solid.MinimumPoint.X, solid.MinimumPoint.Y, 0),
-                new Point(solid.MaximumPoint.X, solid.MinimumPoint.Y, 0),
-                new Point(solid.MaximumPoint.X, solid.MaximumPoint.Y, 0),
-                new Point(solid.MinimumPoint.X, solid.MaximumPoint.Y, 0)
+                new Point(min.X, min.Y, 0),
+                new Point(max.X, min.Y, 0),
+                new Point(max.X, max.Y, 0),
+                new Point(min.X, max.Y, 0)
             };
         }
 
@@ -361,21 +339,13 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
     {
         bool useSelectionFilter = this.Defs.UseSelectionfilterInsteadOfName;
         if (IsPartnameInCollection(model, part, this.Defs.lstDimIgnore, useSelectionFilter, true))
-        {
             return DL_DimensionType.IGNORE;
-        }
         if (IsPartnameInCollection(model, part, this.Defs.lstDimMiddleRef, useSelectionFilter, true))
-        {
             return DL_DimensionType.MIDDLE_REF;
-        }
         if (IsPartnameInCollection(model, part, this.Defs.lstDimOneRef, useSelectionFilter, true))
-        {
             return DL_DimensionType.ONE_REF;
-        }
         if (IsPartnameInCollection(model, part, this.Defs.lstDimLastRef, useSelectionFilter, true))
-        {
             return DL_DimensionType.LAST_REF;
-        }
         return DL_DimensionType.TWO_REF;
     }
 
@@ -388,7 +358,7 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
     /// <summary>
     /// Creates a part dimension line from the two contour extremes and the registered part points.
     /// </summary>
-    private bool CreatePartDimensionLine(View view, PointList partPoints, Point start, Point end, int side, double[] distances, double[] steps)
+    private bool CreatePartDimensionLine(View view, PointList partPoints, Point start, Point end, int side)
     {
         if (partPoints.Count == 0)
         {
@@ -400,13 +370,13 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
         {
             points.Add(point);
         }
-        return this.CreateDimensionLine(view, GetSortedPoints(points, side), side, distances, steps);
+        return this.CreateDimensionLine(view, GetSortedPoints(points, side), side);
     }
 
     /// <summary>
-    /// Creates a tagged dimension set on a side at that side's current distance and moves the distance one step outwards.
+    /// Creates a tagged dimension set on a side at the side's current distance and moves that distance one step outwards.
     /// </summary>
-    private bool CreateDimensionLine(View view, PointList points, int side, double[] distances, double[] steps)
+    private bool CreateDimensionLine(View view, PointList points, int side)
     {
         if (points.Count < 2)
         {
@@ -414,36 +384,13 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
         }
 
         StraightDimensionSet.StraightDimensionSetAttributes attributes = new StraightDimensionSet.StraightDimensionSetAttributes((Tekla.Structures.Drawing.ModelObject)null);
-        if (this.Defs.DimLineDimensionType == 0)
-        {
-            attributes.DimensionType = DimensionSetBaseAttributes.DimensionTypes.Relative;
-        }
-        else
-        {
-            attributes.DimensionType = DimensionSetBaseAttributes.DimensionTypes.Absolute;
-        }
+        attributes.DimensionType = this.Defs.DimLineDimensionType == 0 ? DimensionSetBaseAttributes.DimensionTypes.Relative : DimensionSetBaseAttributes.DimensionTypes.Absolute;
         attributes.ExtensionLine = DimensionSetBaseAttributes.ExtensionLineTypes.Yes;
         attributes.Placing.Placing = DimensionSetBaseAttributes.Placings.Free;
 
-        Vector upDirection;
-        switch (side)
-        {
-            case Bottom:
-                upDirection = new Vector(0, -1, 0);
-                break;
-            case Top:
-                upDirection = new Vector(0, 1, 0);
-                break;
-            case Left:
-                upDirection = new Vector(-1, 0, 0);
-                break;
-            default:
-                upDirection = new Vector(1, 0, 0);
-                break;
-        }
-
-        StraightDimensionSet dimensionSet = new StraightDimensionSetHandler().CreateDimensionSet(view, points, upDirection, distances[side], attributes);
-        distances[side] += steps[side];
+        Vector upDirection = new Vector(side == Left ? -1 : (side == Right ? 1 : 0), side == Bottom ? -1 : (side == Top ? 1 : 0), 0);
+        StraightDimensionSet dimensionSet = new StraightDimensionSetHandler().CreateDimensionSet(view, points, upDirection, this.distances[side], attributes);
+        this.distances[side] += this.steps[side];
         if (dimensionSet == null)
         {
             return false;
@@ -520,16 +467,7 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
     /// </summary>
     private static double GetDepth(Point point, int side)
     {
-        switch (side)
-        {
-            case Bottom:
-                return -point.Y;
-            case Top:
-                return point.Y;
-            case Left:
-                return -point.X;
-            default:
-                return point.X;
-        }
+        double coordinate = (side == Bottom || side == Top) ? point.Y : point.X;
+        return (side == Top || side == Right) ? coordinate : -coordinate;
     }
 }

@@ -1,0 +1,65 @@
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace DrawTools.Tests
+{
+    [Collection("DR001 shared state")]
+    public class ContourToolsTests
+    {
+        private static double[] Xs(XElement dimset) =>
+            ((string)dimset.Attribute("points")).Split(';').Select(p => double.Parse(p.Trim().Split(' ')[0])).OrderBy(x => x).ToArray();
+
+        [Fact]
+        public void GridDimDimensionsTheGridLinesAndTheBeamEnds()
+        {
+            using (SampleModel model = new SampleModel())
+            using (MainForm form = new MainForm())
+            {
+                model.Run(form, 0, "topRightDirectionToolStripButton");
+
+                XElement view = model.View("GridDim", "Frontview");
+                Assert.Equal("15", (string)view.Element("grid").Attribute("offset"));
+                Assert.Equal("-500 -500 -500", (string)view.Element("box").Attribute("min"));
+                XElement[] sets = view.Elements("dimset").ToArray();
+                Assert.Equal(2, sets.Length);
+                Assert.Equal(new[] { 0.0, 1000, 4000, 6000, 7000 }, Xs(sets.Single(s => (string)s.Attribute("up") == "0 -1 0")));
+                Assert.Equal(3, ((string)sets.Single(s => (string)s.Attribute("up") == "-1 0 0").Attribute("points")).Split(';').Length);
+            }
+        }
+
+        [Fact]
+        public void LoadViewSettingLoadsTheViewAttributeFile()
+        {
+            using (SampleModel model = new SampleModel())
+            using (MainForm form = new MainForm())
+            {
+                model.Run(form, 0, "numbersToolStripButton");
+
+                Assert.Equal("25", (string)model.View("LoadViewSetting", "Frontview").Attribute("scale"));
+                Assert.Equal("20", (string)model.View("TopViewDepth", "HTO").Attribute("scale"));
+            }
+        }
+
+        [Fact]
+        public void DimConcreteViewsDimensionTheContourAndReplaceTheirOwnSetsOnARerun()
+        {
+            using (SampleModel model = new SampleModel())
+            using (MainForm form = new MainForm())
+            {
+                model.Run(form, 0, "stairTreadTopToolStripButton", "stairTreadRearEdgeToolStripButton");
+                model.Run(form, 0, "stairTreadTopToolStripButton", "stairTreadRearEdgeToolStripButton");
+
+                XElement view = model.View("DimConcreteView", "Frontview");
+                foreach (string mode in new[] { "DimConcreteView1", "DimConcreteView2" })
+                {
+                    XElement[] sets = view.Elements("dimset").Where(s => s.Elements("uda").Any(u => (string)u.Attribute("value") == mode)).ToArray();
+                    Assert.Equal(2, sets.Length);
+                    Assert.Equal("0 0 0; 6000 0 0", (string)sets.Single(s => (string)s.Attribute("up") == "0 -1 0").Attribute("points"));
+                    Assert.Equal("0 0 0; 0 500 0", (string)sets.Single(s => (string)s.Attribute("up") == "-1 0 0").Attribute("points"));
+                }
+                Assert.Empty(model.View("TopViewDepth", "HTO").Elements("dimset"));
+            }
+        }
+    }
+}
