@@ -1673,7 +1673,10 @@ namespace DrawTools
         
         private void OnDriverTSEventsTeklaStructuresExit()
         {
-            this.Close();
+            if (this.IsHandleCreated)
+            {
+                this.BeginInvoke(new MethodInvoker(this.Close));
+            }
         }
         #endregion ObjectEvents
         
@@ -1729,7 +1732,13 @@ namespace DrawTools
                 
                 if (File.Exists(logFilename))
                 {
-                    Process.Start(logFilename);
+                    try
+                    {
+                        Process.Start(logFilename);
+                    }
+                    catch
+                    {
+                    }
                 }
             }
         }

@@ -9,7 +9,7 @@ namespace pelnovel
     /// </summary>
     public class UIHelp
     {
-        private const string HelpExtension = ".chm";
+        private const string HelpExtension = ".html";
 
         private readonly Form form;
         private readonly HelpProvider provider;
@@ -19,7 +19,7 @@ namespace pelnovel
         /// </summary>
         /// <param name="form">the form whose help is requested</param>
         /// <param name="provider">the form's help provider</param>
-        /// <param name="helpName">name of the help file beside the program (".chm" when it has no extension)</param>
+        /// <param name="helpName">name of the help file beside the program (".html" when it has no extension)</param>
         public UIHelp(Form form, HelpProvider provider, string helpName)
         {
             this.form = form;

@@ -298,6 +298,13 @@ internal sealed class MarkPlacer : DrawingDefinerBase
                         tref2.Normalize();
                         offset.Normalize();
                         offset *= this.markBorderDistance;
+                        Tekla.Structures.Model.Polygon outline = new Tekla.Structures.Model.Polygon();
+                        outline.Points.AddRange(this.contourPoints);
+                        if (pelnovel.Geo.IsPointInsidePolygon2D(outline, new Tekla.Structures.Geometry3d.Point(out_pip + (Tekla.Structures.Geometry3d.Point)offset)))
+                        {
+                            offset *= -1.0;
+                            tref2 *= -1.0;
+                        }
 
                         // Calculating the reference points for the mark.
                         Tekla.Structures.Drawing.RectangleBoundingBox potential_size = part.mark.GetObjectAlignedBoundingBox();

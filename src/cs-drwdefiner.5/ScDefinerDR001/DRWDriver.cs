@@ -43,7 +43,57 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 	}
 	#endregion
 	#region Methods
-	
+	public override void DoIt(drawing.Drawing drw, bool saveWorkInTool)
+	{
+		if (!(drw is drawing.CastUnitDrawing) && !(drw is drawing.AssemblyDrawing))
+		{
+			InformationLog.AddError(StringTable.GetString(24584), LogItemInformationType.NOTHING);
+			return;
+		}
+
+		bool drawingChanged = false;
+		Model model = new Model();
+		TransformationPlane originalPlane = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+		try
+		{
+			model.GetWorkPlaneHandler().SetCurrentTransformationPlane(new TransformationPlane());
+			TransformationPlane globalPlane = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+
+			drawing.DrawingObjectEnumerator views = drw.GetSheet().GetViews();
+			while (views.MoveNext())
+			{
+				drawing.View view = views.Current as drawing.View;
+				if (view != null && HandleThisView(view, param.NameOfFrontView))
+				{
+					model.GetWorkPlaneHandler().SetCurrentTransformationPlane(new TransformationPlane(view.DisplayCoordinateSystem));
+					Identifier identifier = drw is drawing.CastUnitDrawing ? (drw as drawing.CastUnitDrawing).CastUnitIdentifier : (drw as drawing.AssemblyDrawing).AssemblyIdentifier;
+					Beam mainPart = GetMainParentAssembly((Assembly)model.SelectModelObject(identifier)).GetMainPart() as Beam;
+					if (mainPart != null)
+					{
+						drawingChanged = RemoveExistingDrawingObjects(view.GetAllObjects(), udaProgramNameValue) | drawingChanged;
+						BreakMainBeam(model, view, mainPart);
+						embeds.Clear();
+						BreakHolesSmart(model, view, mainPart);
+						drawingChanged = ManageHoleFromBeam(model, mainPart, view) | drawingChanged;
+					}
+					model.GetWorkPlaneHandler().SetCurrentTransformationPlane(globalPlane);
+				}
+			}
+			model.GetWorkPlaneHandler().SetCurrentTransformationPlane(originalPlane);
+		}
+		catch (Exception ex)
+		{
+			model.GetWorkPlaneHandler().SetCurrentTransformationPlane(originalPlane);
+			InformationLog.AddException(ex.ToString(), LogItemInformationType.NOTHING);
+		}
+
+		if (drawingChanged && saveWorkInTool)
+		{
+			drw.PlaceViews();
+			if (!drawingHandler.SaveActiveDrawing())
+				InformationLog.AddError(StringTable.GetString(25605), LogItemInformationType.NOTHING);
+		}
+	}
 
 	private List<Identifier> GetIdsByBox(AABB bbox, Model geomOwner, List<Identifier> pIds)
 	{

@@ -7,10 +7,14 @@ using Tekla.Structures.Geometry3d;
 
 namespace Tekla.Structures.Model
 {
-    /// <summary>The solid of a part in the plane current at GetSolid(): a union of boxes.</summary>
+    /// <summary>
+    /// The solid of a part in the plane current at GetSolid(): a union of boxes. Like Tekla's, Intersect and
+    /// IntersectAllFaces answer in the plane current when they are called.
+    /// </summary>
     public class Solid
     {
         internal readonly List<PartBox> Boxes;
+        private readonly Matrix toGlobal = WorkPlaneHandler.Current.ToGlobal;
 
         internal Solid(List<PartBox> boxes)
         {
@@ -56,15 +60,16 @@ namespace Tekla.Structures.Model
         /// <summary>The points where the segment crosses the surface of the solid, ordered from point1 to point2.</summary>
         public ArrayList Intersect(Point point1, Point point2)
         {
+            List<PartBox> boxes = InCurrentPlane();
             List<double> hits = new List<double>();
-            for (int i = 0; i < Boxes.Count; i++)
+            for (int i = 0; i < boxes.Count; i++)
             {
-                foreach (double t in Boxes[i].SegmentHits(point1, point2))
+                foreach (double t in boxes[i].SegmentHits(point1, point2))
                 {
                     Point p = At(point1, point2, t);
                     bool inside = false;
-                    for (int j = 0; j < Boxes.Count && !inside; j++)
-                        inside = j != i && Boxes[j].StrictlyContains(p, 1e-4);
+                    for (int j = 0; j < boxes.Count && !inside; j++)
+                        inside = j != i && boxes[j].StrictlyContains(p, 1e-4);
                     if (!inside) hits.Add(t);
                 }
             }
@@ -97,7 +102,7 @@ namespace Tekla.Structures.Model
             if (normal.Length() < 1e-9) return results.GetEnumerator();
             normal.Normalize();
             const double tol = 1e-6;
-            foreach (Point[] face in Boxes.SelectMany(b => b.Faces()))
+            foreach (Point[] face in InCurrentPlane().SelectMany(b => b.Faces()))
             {
                 double[] d = face.Select(v => new Vector(v - point1).Dot(normal)).ToArray();
                 List<Point> cut = new List<Point>();
@@ -111,6 +116,11 @@ namespace Tekla.Structures.Model
                 if (cut.Count >= 2) results.Add(new ArrayList { new ArrayList(cut) });
             }
             return results.GetEnumerator();
+        }
+
+        private List<PartBox> InCurrentPlane()
+        {
+            return Boxes.Select(b => b.Transformed(toGlobal).ToCurrentPlane()).ToList();
         }
 
         private static void AddDistinct(List<Point> points, Point p)

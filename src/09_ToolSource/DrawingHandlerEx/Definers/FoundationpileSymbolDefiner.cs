@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using DrawTools;
 using Drawings=Tekla.Structures.Drawing;
 using Tekla.Structures.Drawing;
@@ -43,6 +44,105 @@ internal sealed class FoundationPilesDrawer : DrawingDefinerBase
     #endregion Constructors
 
     #region Methods
+
+    /// <summary>
+    /// Places a symbol at the lower end of every foundation pile in the views.
+    /// </summary>
+    /// <param name="drw">The drawing</param>
+    /// <param name="saveWorkInTool">Whether the drawing is arranged and saved afterwards</param>
+    public override void DoIt(Drawings.Drawing drw, bool saveWorkInTool)
+    {
+        bool modified = false;
+        Tek.Model model = new Tek.Model();
+        Tek.TransformationPlane originalPlane = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+        try
+        {
+            model.GetWorkPlaneHandler().SetCurrentTransformationPlane(new Tek.TransformationPlane());
+            Tek.TransformationPlane globalPlane = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+
+            DrawingObjectEnumerator views = drw.GetSheet().GetViews();
+            while (views.MoveNext())
+            {
+                View view = views.Current as View;
+                if (view != null && HandleThisView(view, defs.NameOfView))
+                {
+                    model.GetWorkPlaneHandler().SetCurrentTransformationPlane(new Tek.TransformationPlane(view.DisplayCoordinateSystem));
+                    modified = RemoveExistingDrawingObjects(view.GetAllObjects(), udaProgramNameValue) | modified;
+
+                    DrawingObjectEnumerator viewObjects = view.GetAllObjects();
+                    while (viewObjects.MoveNext())
+                    {
+                        Drawings.Part drawingPart = viewObjects.Current as Drawings.Part;
+                        Tek.Beam pile = drawingPart == null ? null : model.SelectModelObject(drawingPart.ModelIdentifier) as Tek.Beam;
+                        if (pile != null && (IsPartSameByCriteria(model, pile, defs.NameOfFoundationpiles, false) || IsPartSameByCriteria(model, pile, defs.NameOfFoundationpiles, true)))
+                        {
+                            string position = "";
+                            pile.GetReportProperty(StringTable.GetString(25003), ref position);
+                            modified = AddCastMarkToView(view, GetSymbolOfPile(model, pile, position), pile, position, 0.0) | modified;
+                        }
+                    }
+                    model.GetWorkPlaneHandler().SetCurrentTransformationPlane(globalPlane);
+                }
+            }
+            model.GetWorkPlaneHandler().SetCurrentTransformationPlane(originalPlane);
+        }
+        catch (Exception ex)
+        {
+            model.GetWorkPlaneHandler().SetCurrentTransformationPlane(originalPlane);
+            InformationLog.AddException(ex.ToString(), LogItemInformationType.NOTHING);
+        }
+
+        if (modified && saveWorkInTool)
+        {
+            drw.PlaceViews();
+            if (!drwHndl.SaveActiveDrawing())
+            {
+                InformationLog.AddError("Active drawing could not be saved", LogItemInformationType.NOTHING);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Gives the symbol of the pile by the method of symbol placement: 1 profile, 2 cast unit position,
+    /// 3 design group mark, 4 selection filter; the symbol for undefined piles when nothing matches.
+    /// </summary>
+    private string GetSymbolOfPile(Tek.Model model, Tek.Beam pile, string position)
+    {
+        List<string> keys = new List<string>();
+        List<string> symbols = new List<string>();
+        string value = "";
+        switch (defs.MethodOfSymbolPlacement)
+        {
+            case 1:
+                keys = defs.lstProfiles;
+                symbols = defs.lstSymbols;
+                value = pile.Profile.ProfileString;
+                break;
+            case 2:
+                keys = defs.lstCastUnitPos;
+                symbols = defs.lstCastUnitPosSymbols;
+                value = position;
+                break;
+            case 3:
+                keys = defs.lstDesignGroupMark;
+                symbols = defs.lstDesignGroupMarkSymbols;
+                pile.GetReportProperty("DESIGN_GROUP_MARK", ref value);
+                break;
+            case 4:
+                keys = defs.lstSelectionFilter;
+                symbols = defs.lstSelectionFilterSymbols;
+                break;
+        }
+
+        for (int i = 0; i < keys.Count && i < symbols.Count; i++)
+        {
+            if (defs.MethodOfSymbolPlacement == 4 ? IsPartSameByCriteria(model, pile, keys[i], true) : String.Compare(keys[i], value, true) == 0)
+            {
+                return symbols[i];
+            }
+        }
+        return defs.SymbolForUndefinedPiles;
+    }
 
     /// <summary>
     /// Indicates which drawing object types are removed by this tool.

@@ -120,7 +120,7 @@ namespace DrawTools.Core
 			{
 				foreach (FileInfo fi in directoryInfo.GetFiles("*"+extension))
 				{
-					fullNameOfFiles.Add(fi.FullName);
+					fullNameOfFiles.Add(folderpath + fi.Name);
 				}
 
 			}

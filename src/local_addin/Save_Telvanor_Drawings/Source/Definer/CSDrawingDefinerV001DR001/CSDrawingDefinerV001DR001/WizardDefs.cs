@@ -59,12 +59,12 @@ namespace DrawTools
             {
                 if (lstNameOfDrawing.Count > i)
                 {
-                    tmpStr = nameOfDrawingStr + i.ToString("000");
+                    tmpStr = nameOfDrawingStr + i.ToString("d2");
                     Settings.Write(tmpStr, lstNameOfDrawing[i]);
                 }
                 if (lstConfiguration.Count > i)
                 {
-                    tmpStr = configurationStr + i.ToString("000");
+                    tmpStr = configurationStr + i.ToString("d2");
                     Settings.Write(tmpStr, lstConfiguration[i]);
                 }
             }
