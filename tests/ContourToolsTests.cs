@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -41,8 +42,13 @@ namespace DrawTools.Tests
             }
         }
 
+        private static string[] SetsOf(SampleModel model, string mode, string up) =>
+            model.View("DimConcreteView", "Frontview").Elements("dimset")
+                .Where(s => s.Elements("uda").Any(u => (string)u.Attribute("value") == mode) && (string)s.Attribute("up") == up)
+                .Select(s => (string)s.Attribute("points")).OrderBy(p => p).ToArray();
+
         [Fact]
-        public void DimConcreteViewsDimensionTheContourAndReplaceTheirOwnSetsOnARerun()
+        public void DimConcreteViewsDimensionContourAndPartsAndReplaceTheirOwnSetsOnARerun()
         {
             using (SampleModel model = new SampleModel())
             using (MainForm form = new MainForm())
@@ -50,15 +56,26 @@ namespace DrawTools.Tests
                 model.Run(form, 0, "stairTreadTopToolStripButton", "stairTreadRearEdgeToolStripButton");
                 model.Run(form, 0, "stairTreadTopToolStripButton", "stairTreadRearEdgeToolStripButton");
 
-                XElement view = model.View("DimConcreteView", "Frontview");
                 foreach (string mode in new[] { "DimConcreteView1", "DimConcreteView2" })
                 {
-                    XElement[] sets = view.Elements("dimset").Where(s => s.Elements("uda").Any(u => (string)u.Attribute("value") == mode)).ToArray();
-                    Assert.Equal(2, sets.Length);
-                    Assert.Equal("0 0 0; 6000 0 0", (string)sets.Single(s => (string)s.Attribute("up") == "0 -1 0").Attribute("points"));
-                    Assert.Equal("0 0 0; 0 500 0", (string)sets.Single(s => (string)s.Attribute("up") == "-1 0 0").Attribute("points"));
+                    Assert.Equal(new[] { "0 0 0; 1000 480 0; 1400 500 0; 2975 100 0; 3025 400 0; 6000 0 0", "0 0 0; 6000 0 0" }, SetsOf(model, mode, "0 -1 0"));
+                    Assert.Equal(new[] { "0 0 0; 0 500 0", "0 0 0; 2975 100 0; 3025 400 0; 0 500 0" }, SetsOf(model, mode, "-1 0 0"));
                 }
                 Assert.Empty(model.View("TopViewDepth", "HTO").Elements("dimset"));
+            }
+        }
+
+        [Fact]
+        public void DimConcreteViewNameListsIgnoreAndTakeMiddlesAndDropPointsNearTheEnds()
+        {
+            using (SampleModel model = new SampleModel())
+            using (MainForm form = new MainForm())
+            {
+                File.WriteAllLines(Path.Combine(model.Attributes, "standard.dimconcreteview"), new[] { "lstDimIgnore00=SLEEVE", "lstDimMiddleRef00=PLATE" });
+                model.Run(form, 0, "stairTreadTopToolStripButton");
+
+                Assert.Equal(new[] { "0 0 0; 1200 490 0; 6000 0 0", "0 0 0; 6000 0 0" }, SetsOf(model, "DimConcreteView1", "0 -1 0"));
+                Assert.Equal(new[] { "0 0 0; 0 500 0" }, SetsOf(model, "DimConcreteView1", "-1 0 0"));
             }
         }
     }

@@ -150,7 +150,7 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
         this.steps[Bottom] = this.steps[Top] = this.Defs.StepDistanceHorizontalDimensionLine * scale;
         this.steps[Left] = this.steps[Right] = this.Defs.StepDistanceVerticalDimensionLine * scale;
 
-        List<Point> contour = this.GetContour(mainPart);
+        List<Point> contour = this.GetContour(model, mainPart);
         List<LineSegment> contourLines = GetLinesFromContourPoints(contour);
         Point min = new Point(contour[0].X, contour[0].Y, 0);
         Point max = new Point(contour[0].X, contour[0].Y, 0);
@@ -202,50 +202,26 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
     }
 
     /// <summary>
-    /// Gets the outline of the main part's section in the plane of the view through the middle of the part,
+    /// Gets the outline of the main part's section in the plane of the view,
     /// or the outline of its solid when there is no section.
     /// </summary>
-    private List<Point> GetContour(Beam mainPart)
+    private List<Point> GetContour(Model model, Beam mainPart)
     {
-        Solid solid = mainPart.GetSolid();
-        Point min = solid.MinimumPoint;
-        Point max = solid.MaximumPoint;
-        Point center = new Point((min.X + max.X) / 2, (min.Y + max.Y) / 2, (min.Z + max.Z) / 2);
-
         List<Point> contour = new List<Point>();
-        double largestArea = 0.0;
-        foreach (object polygon in pelnovel.Intersect.IntersectAllFaces(solid, center, new Point(center.X + 100, center.Y, center.Z), new Point(center.X, center.Y + 100, center.Z)))
-        {
-            List<Point> points = new List<Point>();
-            foreach (object item in (ArrayList)polygon)
-            {
-                Point point = item as Point;
-                if (point != null)
-                {
-                    points.Add(new Point(point.X, point.Y, 0));
-                }
-            }
-
-            double area = points.Count > 2 ? GetPolygonArea(GetLinesFromContourPoints(points)) : 0.0;
-            if (area > largestArea)
-            {
-                largestArea = area;
-                contour = points;
-            }
-        }
-
+        GetSolidContourScan(model, mainPart, ref contour);
         if (contour.Count < 3)
         {
+            Solid solid = mainPart.GetSolid();
             contour = new List<Point>
             {
-                new Point(min.X, min.Y, 0),
-                new Point(max.X, min.Y, 0),
-                new Point(max.X, max.Y, 0),
-                new Point(min.X, max.Y, 0)
+                new Point(solid.MinimumPoint.X, solid.MinimumPoint.Y, 0),
+                new Point(solid.MaximumPoint.X, solid.MinimumPoint.Y, 0),
+                new Point(solid.MaximumPoint.X, solid.MaximumPoint.Y, 0),
+                new Point(solid.MinimumPoint.X, solid.MaximumPoint.Y, 0)
             };
         }
 
-        return contour;
+        return contour.ConvertAll(point => new Point(point.X, point.Y, 0));
     }
 
     /// <summary>
