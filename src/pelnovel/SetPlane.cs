@@ -136,9 +136,9 @@ namespace pelnovel
             foreach (Point point in points)
             {
                 Vector offset = new Vector(point - origin);
-                point.X = Dot(offset, axisX);
-                point.Y = Dot(offset, axisY);
-                point.Z = Dot(offset, axisZ);
+                point.X = offset.Dot(axisX);
+                point.Y = offset.Dot(axisY);
+                point.Z = offset.Dot(axisZ);
             }
             active = true;
         }
@@ -176,11 +176,6 @@ namespace pelnovel
                 modelObject.Select();
         }
 
-        private static double Dot(Vector a, Vector b)
-        {
-            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
-        }
-
         private static Vector Cross(Vector a, Vector b)
         {
             return new Vector(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
@@ -188,7 +183,7 @@ namespace pelnovel
 
         private static Vector Normal(Vector vector)
         {
-            double length = Math.Sqrt(Dot(vector, vector));
+            double length = Math.Sqrt(vector.Dot(vector));
             if (length < 1e-9)
                 return null;
             return new Vector(vector.X / length, vector.Y / length, vector.Z / length);
