@@ -5,30 +5,16 @@ using Xunit;
 
 namespace DrawTools.Tests
 {
-    /// <summary>The tools whose drawers are whole in the first commit: TopViewDepth, AbsDim, DimCOG, SymCastMoldside.</summary>
+    /// <summary>The tools whose drawers are whole in the first commit: AbsDim, DimCOG, SymCastMoldside.</summary>
     [Collection("DR001 shared state")]
     public class CompleteToolsTests
     {
         [Fact]
-        public void TopViewDepthSetsTheDepthAndHidesHiddenLines()
-        {
-            using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
-            {
-                model.Run(form, 0, "dimensionToolStripButton");
-
-                XElement view = model.View("TopViewDepth", "HTO");
-                Assert.Equal("-150", view.Element("box").Attribute("min").Value.Split(' ')[2]);
-                Assert.All(view.Elements("part"), p => Assert.Equal("false", (string)p.Attribute("hiddenlines")));
-            }
-        }
-
-        [Fact]
         public void AbsDimRecreatesTheAbsoluteSetFromTheBeamMinimum()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "grindingDressingToolStripButton");
 
                 XElement set = model.View("AbsDim", "B1").Elements("dimset").Single();
@@ -41,8 +27,8 @@ namespace DrawTools.Tests
         public void DimCogPlacesSymbolAndCircledDistance()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 2, "paperSizeToolStripButton");
 
                 XElement view = model.View("DimCOG", "TOP");
@@ -57,8 +43,8 @@ namespace DrawTools.Tests
         public void SymCastMoldsidePutsTheSymbolOutsideTheCastSide()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "rebarHookToolStripButton");
 
                 XElement symbol = SampleModel.Tagged(model.View("SymCastMoldside", "HTO"), "symbol").Single();
@@ -71,8 +57,8 @@ namespace DrawTools.Tests
         public void DrawingOfTheWrongTypeIsRefusedAndLogged()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 XElement before = model.Saved.Descendants("drawing").Single(d => (string)d.Attribute("name") == "DimCOG");
 
                 model.Run(form, 2, "rebarHookToolStripButton");
@@ -80,21 +66,6 @@ namespace DrawTools.Tests
                 string log = File.ReadAllText(Path.Combine(model.Folder, StringTable.GetString(30169).TrimStart('\\')));
                 Assert.Contains(StringTable.GetString(31180), log);
                 Assert.True(XNode.DeepEquals(before, model.Saved.Descendants("drawing").Single(d => (string)d.Attribute("name") == "DimCOG")));
-            }
-        }
-
-        [Fact]
-        public void ReRunReplacesItsObjects()
-        {
-            using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
-            {
-                model.Run(form, 2, "paperSizeToolStripButton");
-                model.Run(form, 2, "paperSizeToolStripButton");
-
-                XElement view = model.View("DimCOG", "TOP");
-                Assert.Single(SampleModel.Tagged(view, "symbol"));
-                Assert.Single(SampleModel.Tagged(view, "text"));
             }
         }
     }

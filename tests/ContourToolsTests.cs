@@ -15,8 +15,8 @@ namespace DrawTools.Tests
         public void GridDimDimensionsTheGridLinesAndTheBeamEnds()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "topRightDirectionToolStripButton");
 
                 XElement view = model.View("GridDim", "Frontview");
@@ -33,8 +33,8 @@ namespace DrawTools.Tests
         public void LoadViewSettingLoadsTheViewAttributeFile()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "numbersToolStripButton");
 
                 Assert.Equal("25", (string)model.View("LoadViewSetting", "Frontview").Attribute("scale"));
@@ -51,8 +51,8 @@ namespace DrawTools.Tests
         public void DimConcreteViewsDimensionContourAndPartsAndReplaceTheirOwnSetsOnARerun()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "stairTreadTopToolStripButton", "stairTreadRearEdgeToolStripButton");
                 model.Run(form, 0, "stairTreadTopToolStripButton", "stairTreadRearEdgeToolStripButton");
 
@@ -69,8 +69,8 @@ namespace DrawTools.Tests
         public void DimConcreteViewNameListsIgnoreAndTakeMiddlesAndDropPointsNearTheEnds()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 File.WriteAllLines(Path.Combine(model.Attributes, "standard.dimconcreteview"), new[] { "lstDimIgnore00=SLEEVE", "lstDimMiddleRef00=PLATE" });
                 model.Run(form, 0, "stairTreadTopToolStripButton");
 

@@ -16,8 +16,8 @@ namespace DrawTools.Tests
         public void CurvedDimlinesDimensionsTheOuterAndInnerEdgeOfTheArchAndReplacesItsDimensionsOnARerun()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 for (int run = 0; run < 2; run++)
                 {
                     model.Run(form, 0, "endLineToolStripButton");
@@ -42,8 +42,8 @@ namespace DrawTools.Tests
         public void CurvedDimlinesDimensionsTheReferenceLineOfTheArchWhenCentreLinesAreAskedFor()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 File.WriteAllText(Path.Combine(model.Attributes, "standard.curveddimlines"),
                     "NumberReferenceLineOuter=0\nNumberReferenceLineCenter=1\nNumberReferenceLineInner=0\n");
                 model.Run(form, 0, "endLineToolStripButton");

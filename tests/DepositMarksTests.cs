@@ -13,8 +13,8 @@ namespace DrawTools.Tests
         private static XElement Run(Action<XDocument> edit, params string[] settings)
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 XDocument xml = model.Saved;
                 edit?.Invoke(xml);
                 xml.Save(Path.Combine(model.Folder, "model.xml"));

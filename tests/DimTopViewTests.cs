@@ -12,8 +12,8 @@ namespace DrawTools.Tests
         public void DimTopViewDimensionsWidthSecondariesInsertChainsAndTotal()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "directionToolStripButton");
                 model.Run(form, 0, "directionToolStripButton");
 
@@ -35,8 +35,8 @@ namespace DrawTools.Tests
         public void ChainsGroupByPrefixSkipIgnoredPartsTakeMiddlesAndDropPointsNearTheEnds()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 File.WriteAllLines(Path.Combine(model.Attributes, StringTable.GetString(27118)), new[]
                 {
                     "PrefixForGroupingParts_Dim_00=CORBEL",

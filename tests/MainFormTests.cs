@@ -116,24 +116,21 @@ namespace DrawTools.Tests
                 string selected = DrawingDefinerDefBase.GetSettingName("topviewdepth");
                 try
                 {
-                    using (MainForm form = new MainForm())
-                    {
-                        form.Show();
-                        ToolStripItem[] items = RightClick(form, "dimensionToolStripButton");
-                        Assert.Equal(new[] { attributes + "a.topviewdepth", attributes + "standard.topviewdepth", firm + @"\f.topviewdepth" }.OrderBy(n => n),
-                            items.Select(i => i.Name).OrderBy(n => n));
-                        Assert.DoesNotContain(items, i => i.BackColor == Color.LightBlue);
+                    MainForm form = model.Form();
+                    ToolStripItem[] items = RightClick(form, "dimensionToolStripButton");
+                    Assert.Equal(new[] { attributes + "a.topviewdepth", attributes + "standard.topviewdepth", firm + @"\f.topviewdepth" }.OrderBy(n => n),
+                        items.Select(i => i.Name).OrderBy(n => n));
+                    Assert.DoesNotContain(items, i => i.BackColor == Color.LightBlue);
 
-                        MouseDown(items.Single(i => i.Text == "a.topviewdepth"), MouseButtons.Left);
-                        Assert.Equal(attributes + "a.topviewdepth", DrawingDefinerDefBase.GetSettingName("topviewdepth"));
-                        items = RightClick(form, "dimensionToolStripButton");
-                        Assert.Equal(new[] { "a.topviewdepth" }, items.Where(i => i.BackColor == Color.LightBlue).Select(i => i.Text));
+                    MouseDown(items.Single(i => i.Text == "a.topviewdepth"), MouseButtons.Left);
+                    Assert.Equal(attributes + "a.topviewdepth", DrawingDefinerDefBase.GetSettingName("topviewdepth"));
+                    items = RightClick(form, "dimensionToolStripButton");
+                    Assert.Equal(new[] { "a.topviewdepth" }, items.Where(i => i.BackColor == Color.LightBlue).Select(i => i.Text));
 
-                        MouseDown(items.Single(i => i.Text == "standard.topviewdepth"), MouseButtons.Right);
-                        Assert.Equal(new[] { "ProgramName", "VersionNumber", "TopViewDepthValue", "NameOfTopView", "HideParts", "SetTopViewDepthUp", "DepthUpValue" },
-                            File.ReadAllLines(Path.Combine(model.Attributes, "standard.topviewdepth")).Select(l => l.Split('=')[0]));
-                        Assert.Equal(3, RightClick(form, "dimensionToolStripButton").Length);
-                    }
+                    MouseDown(items.Single(i => i.Text == "standard.topviewdepth"), MouseButtons.Right);
+                    Assert.Equal(new[] { "ProgramName", "VersionNumber", "TopViewDepthValue", "NameOfTopView", "HideParts", "SetTopViewDepthUp", "DepthUpValue" },
+                        File.ReadAllLines(Path.Combine(model.Attributes, "standard.topviewdepth")).Select(l => l.Split('=')[0]));
+                    Assert.Equal(3, RightClick(form, "dimensionToolStripButton").Length);
                 }
                 finally
                 {

@@ -15,6 +15,7 @@ namespace DrawTools.Tests
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "dr001-" + Guid.NewGuid().ToString("N"));
         public readonly List<string> Messages = new List<string>();
+        private readonly List<MainForm> forms = new List<MainForm>();
 
         public SampleModel()
         {
@@ -38,6 +39,15 @@ namespace DrawTools.Tests
 
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+
+        /// <summary>Opens the main window on the model; it is closed, as a user closes it, when the model is disposed.</summary>
+        public MainForm Form()
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            forms.Add(form);
+            return form;
+        }
 
         /// <summary>Checks exactly the named tool buttons, picks the drawings and clicks start; message boxes are read and closed.</summary>
         public void Run(MainForm form, int whichDrawings, params string[] buttons)
@@ -79,6 +89,7 @@ namespace DrawTools.Tests
 
         public void Dispose()
         {
+            forms.ForEach(f => f.Close());
             Environment.SetEnvironmentVariable("DR001_MODEL", null);
             try
             {

@@ -1,6 +1,8 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
@@ -17,8 +19,8 @@ namespace DrawTools.Tests
         public void StartRunsTheCheckedToolOverTheChosenDrawingsAndWritesTheLog()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 string modelFile = Path.Combine(model.Folder, "model.xml");
                 ToolStripStatusLabel status = SampleModel.Field<ToolStripStatusLabel>(form, "statusLabelSetMessages");
 
@@ -41,6 +43,7 @@ namespace DrawTools.Tests
                 model.Run(form, 0, "dimensionToolStripButton");
                 Assert.Equal(StringTable.GetString(30432) + StringTable.GetString(30441), status.Text);
                 Assert.Equal("-150", Depth(model, "TopViewDepth"));
+                Assert.All(model.View("TopViewDepth", "HTO").Elements("part"), p => Assert.Equal("false", (string)p.Attribute("hiddenlines")));
                 Assert.Equal("-150", Depth(model, "W1"));
                 Assert.Equal(otherBox, model.View("DimTopView", "Topview").Element("box").ToString());
                 string log = File.ReadAllText(model.Folder + StringTable.GetString(30169));
@@ -49,6 +52,9 @@ namespace DrawTools.Tests
 
                 ToolStripItem open = MainFormTests.RightClick(form, "startToolStripButton").Single();
                 Assert.Equal(StringTable.GetString(30127), open.Text);
+                Exception opened = Assert.Throws<TargetInvocationException>(() => MainFormTests.MouseDown(open, MouseButtons.Left)).InnerException;
+                Assert.Equal(5, Assert.IsType<Win32Exception>(opened).NativeErrorCode);
+                File.Delete(model.Folder + StringTable.GetString(30169));
                 MainFormTests.MouseDown(open, MouseButtons.Left);
             }
         }
@@ -68,14 +74,12 @@ namespace DrawTools.Tests
                 xml.Save(modelFile);
                 string before = File.ReadAllText(modelFile);
 
-                using (MainForm form = new MainForm())
-                {
-                    model.Run(form, 0);
-                    model.Run(form, 1, "dimensionToolStripButton");
-                    model.Run(form, 2, "dimensionToolStripButton");
-                    model.Run(form, 2, "modelDefinitionToolStripButton");
-                    Assert.False(SampleModel.Field<ToolStripButton>(form, "startToolStripButton").Checked);
-                }
+                MainForm form = model.Form();
+                model.Run(form, 0);
+                model.Run(form, 1, "dimensionToolStripButton");
+                model.Run(form, 2, "dimensionToolStripButton");
+                model.Run(form, 2, "modelDefinitionToolStripButton");
+                Assert.False(SampleModel.Field<ToolStripButton>(form, "startToolStripButton").Checked);
 
                 Assert.Equal(new[] { StringTable.GetString(30336), StringTable.GetString(30382), StringTable.GetString(29970), StringTable.GetString(29970) + StringTable.GetString(30063) }, model.Messages);
                 Assert.Equal(before, File.ReadAllText(modelFile));

@@ -14,8 +14,8 @@ namespace DrawTools.Tests
         public void CreateSymbolsMarksTheCastAndMoldSidesWhereTheEmbedPiercesTheElementAndReplacesThemOnARerun()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "invisibleLinesToolStripButton");
                 string[] first = Symbols(model.View("CreateSymbols", "Assembly_A,Single_A"));
                 model.Run(form, 0, "invisibleLinesToolStripButton");
@@ -30,8 +30,8 @@ namespace DrawTools.Tests
         public void SymFoundationPilesMarksTheLowerEndOfEachPileWithTheSymbolOfItsProfile()
         {
             using (SampleModel model = new SampleModel())
-            using (MainForm form = new MainForm())
             {
+                MainForm form = model.Form();
                 model.Run(form, 0, "stampToolStripButton");
 
                 // height = profile height / view scale 50; KASS_400 has no symbol in the list

@@ -15,8 +15,8 @@ namespace DrawTools.Tests
             try
             {
                 using (SampleModel model = new SampleModel())
-                using (MainForm form = new MainForm())
                 {
+                    MainForm form = model.Form();
                     model.Run(form, 2, "modelDefinitionToolStripButton");
                     model.Run(form, 0, "modelDefinitionToolStripButton");
 

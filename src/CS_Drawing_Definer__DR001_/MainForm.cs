@@ -1673,10 +1673,7 @@ namespace DrawTools
         
         private void OnDriverTSEventsTeklaStructuresExit()
         {
-            if (this.IsHandleCreated)
-            {
-                this.BeginInvoke(new MethodInvoker(this.Close));
-            }
+            this.BeginInvoke(new MethodInvoker(this.Close));
         }
         #endregion ObjectEvents
         
@@ -1732,13 +1729,7 @@ namespace DrawTools
                 
                 if (File.Exists(logFilename))
                 {
-                    try
-                    {
-                        Process.Start(logFilename);
-                    }
-                    catch
-                    {
-                    }
+                    Process.Start(logFilename);
                 }
             }
         }

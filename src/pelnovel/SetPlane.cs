@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using Tekla.Structures.Geometry3d;
@@ -109,14 +108,14 @@ namespace pelnovel
             if (planeOrigin == null || planeAxisX == null || planeAxisY == null)
                 return;
 
-            Vector x = Normal(planeAxisX);
-            Vector z = Normal(Cross(x, planeAxisY));
-            if (x == null || z == null)
+            Vector x = planeAxisX.GetNormal();
+            Vector z = x.Cross(planeAxisY).GetNormal();
+            if (z.Dot(z) < 0.5)
                 return;
 
             origin = new Point(planeOrigin);
             axisX = x;
-            axisY = Cross(z, x);
+            axisY = z.Cross(x);
             axisZ = z;
 
             if (model != null)
@@ -174,19 +173,6 @@ namespace pelnovel
         {
             foreach (TSM.ModelObject modelObject in modelObjects)
                 modelObject.Select();
-        }
-
-        private static Vector Cross(Vector a, Vector b)
-        {
-            return new Vector(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-        }
-
-        private static Vector Normal(Vector vector)
-        {
-            double length = Math.Sqrt(vector.Dot(vector));
-            if (length < 1e-9)
-                return null;
-            return new Vector(vector.X / length, vector.Y / length, vector.Z / length);
         }
     }
 }

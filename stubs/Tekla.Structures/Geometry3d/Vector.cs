@@ -22,7 +22,7 @@ namespace Tekla.Structures.Geometry3d
             return X * vector.X + Y * vector.Y + Z * vector.Z;
         }
 
-        internal Vector Cross(Vector vector)
+        public Vector Cross(Vector vector)
         {
             return new Vector(Y * vector.Z - Z * vector.Y, Z * vector.X - X * vector.Z, X * vector.Y - Y * vector.X);
         }

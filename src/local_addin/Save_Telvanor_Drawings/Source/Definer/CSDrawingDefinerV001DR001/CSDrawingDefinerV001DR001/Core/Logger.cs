@@ -168,8 +168,7 @@ namespace DrawTools.Core
         /// Writes the log as a text file: the model, the times and the counts, then the messages
         /// grouped by drawing and, within a drawing, by tool.
         /// </summary>
-        /// <returns>true when the file was written</returns>
-        public bool SaveToFile(string fileName)
+        public void SaveToFile(string fileName)
         {
             StringBuilder text = new StringBuilder();
             text.AppendLine("Model: " + ModelPath);
@@ -214,19 +213,7 @@ namespace DrawTools.Core
                 }
             }
 
-            try
-            {
-                File.WriteAllText(fileName, text.ToString());
-                return true;
-            }
-            catch (IOException)
-            {
-                return false;
-            }
-            catch (UnauthorizedAccessException)
-            {
-                return false;
-            }
+            File.WriteAllText(fileName, text.ToString());
         }
 
         private void Add(Kind kind, string text, LogItemInformationType informationType)
