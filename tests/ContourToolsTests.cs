@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
 
@@ -71,11 +72,14 @@ namespace DrawTools.Tests
             using (SampleModel model = new SampleModel())
             {
                 MainForm form = model.Form();
-                File.WriteAllLines(Path.Combine(model.Attributes, "standard.dimconcreteview"), new[] { "lstDimIgnore00=SLEEVE", "lstDimMiddleRef00=PLATE" });
+                string file = Path.Combine(model.Attributes, "standard.dimconcreteview");
+                MainFormTests.MouseDown(MainFormTests.RightClick(form, "stairTreadTopToolStripButton").Single(i => i.Text == "standard.dimconcreteview"), MouseButtons.Right);
+                File.WriteAllLines(file, File.ReadAllLines(file).Select(l => l.Replace("drawDimlinesTotal=True", "drawDimlinesTotal=False"))
+                    .Concat(new[] { "lstDimIgnore00=SLEEVE", "lstDimMiddleRef00=PLATE" }));
                 model.Run(form, 0, "stairTreadTopToolStripButton");
 
-                Assert.Equal(new[] { "0 0 0; 1200 490 0; 6000 0 0", "0 0 0; 6000 0 0" }, SetsOf(model, "DimConcreteView1", "0 -1 0"));
-                Assert.Equal(new[] { "0 0 0; 0 500 0" }, SetsOf(model, "DimConcreteView1", "-1 0 0"));
+                Assert.Equal(new[] { "0 0 0; 1200 490 0; 6000 0 0" }, SetsOf(model, "DimConcreteView1", "0 -1 0"));
+                Assert.Empty(SetsOf(model, "DimConcreteView1", "-1 0 0"));
             }
         }
     }

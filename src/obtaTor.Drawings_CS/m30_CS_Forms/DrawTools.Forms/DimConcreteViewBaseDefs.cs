@@ -348,79 +348,79 @@ namespace DrawTools
             // Write Settings to File
             //------------------------
 
-            Settings.Write(StringTable.GetString(26034), programName);
+            Settings.Write("DrawingDefinerName", programName);
 
             Settings.Write("VersionNumber", versionNumber);
 
-            Settings.Write(StringTable.GetString(25990), nameOfFrontView);
+            Settings.Write(nameof(nameOfFrontView), nameOfFrontView);
 
-            Settings.Write(StringTable.GetString(25490), startDistanceHorizontalDimensionLineTop);
-            Settings.Write(StringTable.GetString(25594), startDistanceHorizontalDimensionLineBottom);
-            Settings.Write(StringTable.GetString(26239), stepDistanceHorizontalDimensionLine);
+            Settings.Write(nameof(startDistanceHorizontalDimensionLineTop), startDistanceHorizontalDimensionLineTop);
+            Settings.Write(nameof(startDistanceHorizontalDimensionLineBottom), startDistanceHorizontalDimensionLineBottom);
+            Settings.Write(nameof(stepDistanceHorizontalDimensionLine), stepDistanceHorizontalDimensionLine);
 
-            Settings.Write(StringTable.GetString(26134), startDistanceVerticalDimensionLineLeft);
-            Settings.Write(StringTable.GetString(25383), startDistanceVerticalDimensionLineRight);
-            Settings.Write(StringTable.GetString(25359), stepDistanceVerticalDimensionLine);
+            Settings.Write(nameof(startDistanceVerticalDimensionLineLeft), startDistanceVerticalDimensionLineLeft);
+            Settings.Write(nameof(startDistanceVerticalDimensionLineRight), startDistanceVerticalDimensionLineRight);
+            Settings.Write(nameof(stepDistanceVerticalDimensionLine), stepDistanceVerticalDimensionLine);
 
-            Settings.Write(StringTable.GetString(25453), noDimLineIfDistanceSmallerThan);
+            Settings.Write(nameof(noDimLineIfDistanceSmallerThan), noDimLineIfDistanceSmallerThan);
 
-            Settings.Write(StringTable.GetString(25422), dimLineDimensionType);
+            Settings.Write(nameof(dimLineDimensionType), dimLineDimensionType);
 
-            Settings.Write(StringTable.GetString(27809), maxDistanceAnchorToOpening);
+            Settings.Write(nameof(maxDistanceAnchorToOpening), maxDistanceAnchorToOpening);
 
-            Settings.Write(StringTable.GetString(27838), distanceHorizontalDimensionLineOpeningAnchors);
+            Settings.Write(nameof(distanceHorizontalDimensionLineOpeningAnchors), distanceHorizontalDimensionLineOpeningAnchors);
 
-            Settings.Write(StringTable.GetString(27880), drawDimlinesMatSteel);
+            Settings.Write(nameof(drawDimlinesMatSteel), drawDimlinesMatSteel);
 
-            Settings.Write(StringTable.GetString(27843), drawDimlinesMatConcrete);
+            Settings.Write(nameof(drawDimlinesMatConcrete), drawDimlinesMatConcrete);
 
-            Settings.Write(StringTable.GetString(27867), drawDimlinesMatOthers);
+            Settings.Write(nameof(drawDimlinesMatOthers), drawDimlinesMatOthers);
 
-            Settings.Write(StringTable.GetString(27693), drawDimlinesDiscontinuities);
+            Settings.Write(nameof(drawDimlinesDiscontinuities), drawDimlinesDiscontinuities);
 
-            Settings.Write(StringTable.GetString(27657), drawDimlinesTotal);
+            Settings.Write(nameof(drawDimlinesTotal), drawDimlinesTotal);
 
-            Settings.Write(StringTable.GetString(27679), drawDimlinesOpeningAnchors);
+            Settings.Write(nameof(drawDimlinesOpeningAnchors), drawDimlinesOpeningAnchors);
 
-            Settings.Write(StringTable.GetString(27764), drawSubAssembliesInfo);
+            Settings.Write(nameof(drawSubAssembliesInfo), drawSubAssembliesInfo);
 
-            Settings.Write(StringTable.GetString(27726), drawSubAssembliesName);
+            Settings.Write(nameof(drawSubAssembliesName), drawSubAssembliesName);
 
-            Settings.Write(StringTable.GetString(28064), drawLabelForOpeningAnchors);
+            Settings.Write(nameof(drawLabelForOpeningAnchors), drawLabelForOpeningAnchors);
 
-            Settings.Write(StringTable.GetString(28093), attributeSettingLabelForOpeningAnchors);
+            Settings.Write(nameof(attributeSettingLabelForOpeningAnchors), attributeSettingLabelForOpeningAnchors);
 
-            Settings.Write(StringTable.GetString(28134), labelOpeningAnchorInsertionDeltaX);
+            Settings.Write(nameof(labelOpeningAnchorInsertionDeltaX), labelOpeningAnchorInsertionDeltaX);
 
-            Settings.Write(StringTable.GetString(28100), labelOpeningAnchorInsertionDeltaY);
+            Settings.Write(nameof(labelOpeningAnchorInsertionDeltaY), labelOpeningAnchorInsertionDeltaY);
 
-            Settings.Write(StringTable.GetString(27946), rankingDimLines);
+            Settings.Write(nameof(rankingDimLines), rankingDimLines);
 
-            Settings.Write(StringTable.GetString(27914), drawOpeningDimensions);
+            Settings.Write(nameof(drawOpeningDimensions), drawOpeningDimensions);
 
-            Settings.Write(StringTable.GetString(27932), drawHorTotalDimBottom);
+            Settings.Write(nameof(drawHorTotalDimBottom), drawHorTotalDimBottom);
 
-            Settings.Write(StringTable.GetString(28022), drawVertTotalDimLeft);
+            Settings.Write(nameof(drawVertTotalDimLeft), drawVertTotalDimLeft);
 
-            Settings.Write(StringTable.GetString(27977), drawSkewedDimlines);
+            Settings.Write(nameof(drawSkewedDimlines), drawSkewedDimlines);
 
-            Settings.Write(StringTable.GetString(27998), drawSkewedDimlinesLimit);
+            Settings.Write(nameof(drawSkewedDimlinesLimit), drawSkewedDimlinesLimit);
 
-            Settings.Write(StringTable.GetString(28342), skewedOffsetRange);
+            Settings.Write(nameof(skewedOffsetRange), skewedOffsetRange);
 
-            Settings.Write(StringTable.GetString(28292), startDistanceSkewedDimensionLine);
+            Settings.Write(nameof(startDistanceSkewedDimensionLine), startDistanceSkewedDimensionLine);
 
-            Settings.Write(StringTable.GetString(28395), stepDistanceSkewedDimensionLine);
+            Settings.Write(nameof(stepDistanceSkewedDimensionLine), stepDistanceSkewedDimensionLine);
 
-            Settings.Write(StringTable.GetString(26006), useSelectionfilterInsteadOfName);
+            Settings.Write(nameof(useSelectionfilterInsteadOfName), useSelectionfilterInsteadOfName);
 
-            Settings.Write(StringTable.GetString(28363), linkDimensionLines);
+            Settings.Write(nameof(linkDimensionLines), linkDimensionLines);
 
-            Settings.Write(StringTable.GetString(28376), linkConcreteDimensionLines);
+            Settings.Write(nameof(linkConcreteDimensionLines), linkConcreteDimensionLines);
 
-            Settings.Write(StringTable.GetString(28213), dimlineTagSetting);
+            Settings.Write(nameof(dimlineTagSetting), dimlineTagSetting);
 
-            Settings.Write(StringTable.GetString(28172), methodOfDimensionDiscontinues);
+            Settings.Write(nameof(methodOfDimensionDiscontinues), methodOfDimensionDiscontinues);
 
             
             
