@@ -9,17 +9,28 @@ namespace DrawTools.Tests
     [Collection("DR001 shared state")]
     public class CompleteToolsTests
     {
-        [Fact]
-        public void AbsDimRecreatesTheAbsoluteSetFromTheBeamMinimum()
+        [Theory]
+        // below the girder, 700 below its minimum, beginning 1000 right of its start
+        [InlineData("0 -1 0", 250, "1000 -700 0; 3000 -700 0; 6000 -700 0", 950)]
+        // left of the girder, 800 left of its start, 100 above its minimum
+        [InlineData("-1 0 0", 150, "-800 100 0; -800 300 0; -800 500 0", 950)]
+        public void AbsDimRecreatesTheAbsoluteSetFromTheBeamMinimum(string up, double distance, string points, double newDistance)
         {
             using (SampleModel model = new SampleModel())
             {
                 MainForm form = model.Form();
+                XDocument xml = model.Saved;
+                XElement old = xml.Descendants("drawing").Single(d => (string)d.Attribute("name") == "AbsDim").Descendants("dimset").Single();
+                old.SetAttributeValue("up", up);
+                old.SetAttributeValue("distance", distance);
+                old.SetAttributeValue("points", points);
+                xml.Save(Path.Combine(model.Folder, "model.xml"));
                 model.Run(form, 0, "grindingDressingToolStripButton");
 
                 XElement set = model.View("AbsDim", "B1").Elements("dimset").Single();
                 Assert.Equal("Absolute", (string)set.Attribute("type"));
-                Assert.Equal("0 0 -150; 500 0 0; 2000 0 0; 6000 0 0", (string)set.Attribute("points"));
+                Assert.Equal("0 0 -150; " + points, (string)set.Attribute("points"));
+                Assert.Equal(newDistance, (double)set.Attribute("distance"));
             }
         }
 
@@ -39,17 +50,25 @@ namespace DrawTools.Tests
             }
         }
 
-        [Fact]
-        public void SymCastMoldsidePutsTheSymbolOutsideTheCastSide()
+        [Theory]
+        [InlineData(false, "")]
+        // the ends are outside by BorderDistanceAroundSide 100 + SymbolAroundSideHeight 7, the symbols 7 high
+        [InlineData(true, "6107 0 0 7; -107 0 0 7")]
+        public void SymCastMoldsidePutsTheSymbolOutsideTheCastSide(bool aroundElement, string aroundSymbols)
         {
             using (SampleModel model = new SampleModel())
             {
                 MainForm form = model.Form();
+                if (aroundElement)
+                    File.AppendAllLines(Path.Combine(model.Attributes, "CS_SymCastMoldSideDefs"),
+                        new[] { "DrawMoldSideSymbolAroundElement=True", "SymbolAroundSideHeight=7", "BorderDistanceAroundSide=100" });
                 model.Run(form, 0, "rebarHookToolStripButton");
 
-                XElement symbol = SampleModel.Tagged(model.View("SymCastMoldside", "HTO"), "symbol").Single();
-                Assert.Equal("SYM_1001", (string)symbol.Attribute("file"));
-                Assert.Equal("3000 209 0", (string)symbol.Attribute("point"));
+                XElement[] symbols = SampleModel.Tagged(model.View("SymCastMoldside", "HTO"), "symbol").ToArray();
+                Assert.Equal("3000 209 0", (string)symbols.Single(s => (string)s.Attribute("file") == "SYM_1001").Attribute("point"));
+                Assert.Equal(aroundSymbols, string.Join("; ", symbols.Where(s => (string)s.Attribute("file") == "SYM_1003")
+                    .Select(s => s.Attribute("point").Value + " " + s.Attribute("height").Value)));
+                Assert.Equal(aroundElement ? 3 : 1, symbols.Length);
             }
         }
 

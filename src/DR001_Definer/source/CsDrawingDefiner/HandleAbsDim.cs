@@ -136,7 +136,7 @@ internal sealed class AbsDimensionDefiner : DrawingDefinerBase
                                             if (sDim.StartPoint.Y < axeValue)
                                             {
                                                 axeValue = sDim.StartPoint.Y;
-                                                newDistToGrid = sDim.Distance + Math.Abs(sDim.StartPoint.Y - minPoint.Y);
+                                                newDistToGrid = sDim.Distance + Math.Abs(sDim.StartPoint.X - minPoint.X);
                                             }
                                         }
                                         else if (upDir.X > -0.1 && upDir.Y < -0.9)
@@ -144,7 +144,7 @@ internal sealed class AbsDimensionDefiner : DrawingDefinerBase
                                             if (sDim.StartPoint.X < axeValue)
                                             {
                                                 axeValue = sDim.StartPoint.X;
-                                                newDistToGrid = sDim.Distance + Math.Abs(sDim.StartPoint.X - minPoint.X);
+                                                newDistToGrid = sDim.Distance + Math.Abs(sDim.StartPoint.Y - minPoint.Y);
                                             }
                                         }
                                         if (!pointList.Contains(sDim.EndPoint))

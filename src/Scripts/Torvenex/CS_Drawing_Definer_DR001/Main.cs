@@ -397,7 +397,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
     {
       Point thisPt = moldSideNotIntersectingContourPart[i];
       Vector elementMoldSideAroundElement = new Vector(thisPt - origin);
-      thisPt = thisPt + (elementMoldSideAroundElement.GetNormal() * (double)(this.SymCastMoldSideDefs.BorderDistanceOnMoldSide + this.SymCastMoldSideDefs.SymbolOfMoldsideHeight));
+      thisPt = thisPt + (elementMoldSideAroundElement.GetNormal() * (double)(this.SymCastMoldSideDefs.BorderDistanceAroundSide + this.SymCastMoldSideDefs.SymbolAroundSideHeight));
       moldSideNotIntersectingContourPart[i] = thisPt;
     }
 
@@ -509,7 +509,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
         string[] singleSymDefM = this.SymCastMoldSideDefs.MoldSideSymbolAroundElement.Split(new char[] { '@' });
         int symTekIdM = Convert.ToInt32(singleSymDefM[1]);
         Symbol symMoldSide = new Symbol(view, moldSideNotIntersectingContourPart[i], new SymbolInfo(singleSymDefM[0], symTekIdM));
-        symMoldSide.Attributes.Height = this.SymCastMoldSideDefs.SymbolOfMoldsideHeight;
+        symMoldSide.Attributes.Height = this.SymCastMoldSideDefs.SymbolAroundSideHeight;
         symMoldSide.Attributes.Angle = angle;
 
         symMoldSide.Attributes.PreferredPlacing = PreferredSymbolPlacingTypes.PointPlacingType();
