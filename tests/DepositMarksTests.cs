@@ -46,20 +46,24 @@ namespace DrawTools.Tests
             Assert.Equal("1500 -450 0", (string)OldMark(view).Attribute("start"));
         }
 
-        [Fact]
-        public void PlacesTheMarkParallelToTheEdgeAlongAParallelEmbed()
+        [Theory]
+        [InlineData("1000 59582.5 100", "2000 59617.5 100")] // 2 degrees off the edge, drawn left to right
+        [InlineData("2000 59617.5 100", "1000 59582.5 100")] // and right to left
+        [InlineData("1000 59600 180", "2000 59600 180")] // 80 above the outline's plane
+        public void PlacesTheMarkParallelToTheEdgeAlongAParallelEmbed(string start, string end)
         {
             XElement view = Run(xml =>
             {
-                Element(xml, "beam", 72).SetAttributeValue("start", "1000 59600 100");
-                Element(xml, "beam", 72).SetAttributeValue("end", "2000 59600 100");
+                Element(xml, "beam", 72).SetAttributeValue("start", start);
+                Element(xml, "beam", 72).SetAttributeValue("end", end);
                 xml.Descendants("drawing").Single(d => (string)d.Attribute("name") == "DepositMarks")
                     .Descendants("mark").Single().SetAttributeValue("start", "1500 -400 0");
             });
 
+            // edge y = -500, MarkBorderDistance 100, beside the embed's ends
             XElement mark = SampleModel.Tagged(view, "mark").Single();
-            Assert.Equal("1000 -600 0", (string)mark.Attribute("start"));
-            Assert.Equal("2000 -600 0", (string)mark.Attribute("end"));
+            Assert.Equal(start.Split(' ')[0] + " -600 0", (string)mark.Attribute("start"));
+            Assert.Equal(end.Split(' ')[0] + " -600 0", (string)mark.Attribute("end"));
         }
 
         [Theory]

@@ -16,8 +16,8 @@ namespace pelnovel
         /// Cuts the solid with the plane through three points and joins the cut lines of its faces into
         /// contours.
         /// </summary>
-        /// <returns>the contours, each an ArrayList of Points in contour order, the largest first;
-        /// empty when the plane misses the solid</returns>
+        /// <returns>the contours, each an ArrayList of Points in contour order, clockwise seen against the
+        /// plane's normal (point2 - point1) x (point3 - point1), the largest first; empty when the plane misses the solid</returns>
         public static ArrayList IntersectAllFaces(Tekla.Structures.Model.Solid solid, Point point1, Point point2, Point point3)
         {
             List<Point[]> edges = new List<Point[]>();
@@ -53,6 +53,8 @@ namespace pelnovel
                     if (!IsSamePoint(last, first))
                         contour.Add(last);
                 }
+                if (Normal(contour).Dot(new Vector(point2 - point1).Cross(new Vector(point3 - point1))) > 0.0)
+                    contour.Reverse();
                 contours.Add(contour);
             }
 
@@ -142,18 +144,25 @@ namespace pelnovel
 
         private static double Area(ArrayList contour)
         {
-            double x = 0.0;
-            double y = 0.0;
-            double z = 0.0;
+            Vector normal = Normal(contour);
+            return Math.Sqrt(normal.Dot(normal)) / 2.0;
+        }
+
+        /// <summary>
+        /// Newell's normal of the contour: twice its area, pointing to where it is seen counter-clockwise.
+        /// </summary>
+        private static Vector Normal(ArrayList contour)
+        {
+            Vector normal = new Vector();
             for (int i = 0; i < contour.Count; i++)
             {
                 Point a = (Point)contour[i];
                 Point b = (Point)contour[(i + 1) % contour.Count];
-                x += (a.Y - b.Y) * (a.Z + b.Z);
-                y += (a.Z - b.Z) * (a.X + b.X);
-                z += (a.X - b.X) * (a.Y + b.Y);
+                normal.X += (a.Y - b.Y) * (a.Z + b.Z);
+                normal.Y += (a.Z - b.Z) * (a.X + b.X);
+                normal.Z += (a.X - b.X) * (a.Y + b.Y);
             }
-            return Math.Sqrt(x * x + y * y + z * z) / 2.0;
+            return normal;
         }
 
         private static bool IsOnSegment(double parameter, double length)

@@ -263,7 +263,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
                 Tekla.Structures.Geometry3d.Vector referenceVector = new Tekla.Structures.Geometry3d.Vector(new Tekla.Structures.Geometry3d.Point(referenceLine.Point2 - referenceLine.Point1));
                 Tekla.Structures.Geometry3d.Vector closestVector = new Tekla.Structures.Geometry3d.Vector(new Tekla.Structures.Geometry3d.Point(closestLine.Point2 - closestLine.Point1));
                 double angle = referenceVector.GetAngleBetween(closestVector);
-                if (System.Math.Abs(pelnovel.Constants.PI - angle) < angleTolerance * pelnovel.Constants.DEG_TO_RAD || angle == 0.0 || angle == pelnovel.Constants.PI)
+                if (System.Math.Abs(pelnovel.Constants.PI - angle) < angleTolerance * pelnovel.Constants.DEG_TO_RAD || angle < angleTolerance * pelnovel.Constants.DEG_TO_RAD || angle == pelnovel.Constants.PI)
                 {
                     useIntersection = false;
                 }
@@ -298,13 +298,6 @@ internal sealed class MarkPlacer : DrawingDefinerBase
                         tref2.Normalize();
                         offset.Normalize();
                         offset *= this.markBorderDistance;
-                        Tekla.Structures.Model.Polygon outline = new Tekla.Structures.Model.Polygon();
-                        outline.Points.AddRange(this.contourPoints);
-                        if (pelnovel.Geo.IsPointInsidePolygon2D(outline, new Tekla.Structures.Geometry3d.Point(out_pip + (Tekla.Structures.Geometry3d.Point)offset)))
-                        {
-                            offset *= -1.0;
-                            tref2 *= -1.0;
-                        }
 
                         // Calculating the reference points for the mark.
                         Tekla.Structures.Drawing.RectangleBoundingBox potential_size = part.mark.GetObjectAlignedBoundingBox();
@@ -335,7 +328,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
                 Tekla.Structures.Geometry3d.Line closestAxis = new Tekla.Structures.Geometry3d.Line(closestLine);
                 Tekla.Structures.Geometry3d.Point projected1 = Tekla.Structures.Geometry3d.Projection.PointToLine(part.ObjectReferenceLine.Point1, closestAxis);
                 Tekla.Structures.Geometry3d.Point projected2 = Tekla.Structures.Geometry3d.Projection.PointToLine(part.ObjectReferenceLine.Point2, closestAxis);
-                Tekla.Structures.Geometry3d.Vector offsetVector = new Tekla.Structures.Geometry3d.Vector(projected1 - part.ObjectReferenceLine.Point1);
+                Tekla.Structures.Geometry3d.Vector offsetVector = new Tekla.Structures.Geometry3d.Vector(Trim(projected1) - Trim(part.ObjectReferenceLine.Point1));
                 offsetVector.Normalize(markBorderDistance);
                 lineStart = new Tekla.Structures.Geometry3d.Point(projected1 + (Tekla.Structures.Geometry3d.Point)offsetVector);
                 lineEnd = new Tekla.Structures.Geometry3d.Point(projected2 + (Tekla.Structures.Geometry3d.Point)offsetVector);
