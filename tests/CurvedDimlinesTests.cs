@@ -12,11 +12,26 @@ namespace DrawTools.Tests
         // The sample arch (part 1200) in view coordinates: centre of its arc, radius of its reference line, half its height.
         private const double CentreX = 3000.0, CentreY = -9539.392, Radius = 10000.0, HalfHeight = 150.0;
 
-        [Fact]
-        public void CurvedDimlinesDimensionsTheOuterAndInnerEdgeOfTheArchAndReplacesItsDimensionsOnARerun()
+        // The sample arch, and the arch rebuilt as a 120 degree arc of radius 4500 in 10 chords of 12 degrees. The corners of
+        // coarse chords stand off the arc; the outer search meets the outer face only at the joints, so the outer lines of the
+        // wide arch reach from the first to the last joint (ends up to 442 from the ends of the arch).
+        [Theory]
+        [InlineData(Radius, 6000.0, 9, 41.0)]
+        [InlineData(4500.0, 7794.229, 10, 442.0)]
+        public void CurvedDimlinesDimensionsTheOuterAndInnerEdgeOfTheArchAndReplacesItsDimensionsOnARerun(double radius, double span, int chords, double ends)
         {
             using (SampleModel model = new SampleModel())
             {
+                double half = Math.Asin(span / 2.0 / radius), tolerance = HalfHeight / Math.Cos(half / chords) - HalfHeight + 0.5;
+                XDocument doc = model.Saved;
+                XElement arch = doc.Descendants("polybeam").Single(p => (int)p.Attribute("id") == 1200);
+                arch.Elements("point").Remove();
+                for (int i = 0; i <= chords; i++)
+                {
+                    double a = half * (2.0 * i / chords - 1.0);
+                    arch.Add(new XElement("point", new XAttribute("at", FormattableString.Invariant($"{span / 2.0 + radius * Math.Sin(a):F3} 50000 {radius * (Math.Cos(a) - Math.Cos(half)):F3}"))));
+                }
+                doc.Save(Path.Combine(model.Folder, "model.xml"));
                 MainForm form = model.Form();
                 for (int run = 0; run < 2; run++)
                 {
@@ -29,10 +44,10 @@ namespace DrawTools.Tests
                     foreach (XElement dim in dims)
                     {
                         double[][] points = Points(dim);
-                        double edge = (double)dim.Attribute("distance") > 0 ? Radius + HalfHeight : Radius - HalfHeight;
-                        Assert.All(points, p => Assert.Equal(edge, Math.Sqrt(Math.Pow(p[0] - CentreX, 2) + Math.Pow(p[1] - CentreY, 2)), 0.5));
-                        Assert.InRange(points[3][0], -41.0, 41.0);
-                        Assert.InRange(points[4][0], 5959.0, 6041.0);
+                        double edge = (double)dim.Attribute("distance") > 0 ? radius + HalfHeight : radius - HalfHeight;
+                        Assert.All(points, p => Assert.Equal(edge, Math.Sqrt(Math.Pow(p[0] - span / 2.0, 2) + Math.Pow(p[1] + radius * Math.Cos(half), 2)), tolerance));
+                        Assert.InRange(points[3][0], -ends, ends);
+                        Assert.InRange(points[4][0], span - ends, span + ends);
                     }
                 }
             }

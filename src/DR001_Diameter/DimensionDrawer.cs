@@ -640,11 +640,11 @@ internal class DimensionDrawer
                     lowerRight.Y -= 10.0;
                     double num2 = System.Math.Abs(this.arcCenter.X - lowerLeft.X);
                     double num3 = System.Math.Abs(lowerLeft.Y - this.arcCenter.Y);
-                    this.startAngleOffset = System.Math.Tan(num2 / num3);
+                    this.startAngleOffset = System.Math.Atan(num2 / num3);
                     this.startAngle = Constants.DEG_TO_RAD * 90.0 - this.startAngleOffset;
                     double num4 = System.Math.Abs(this.arcCenter.X - lowerRight.X);
                     double num5 = System.Math.Abs(lowerRight.Y - this.arcCenter.Y);
-                    this.endAngleOffset = System.Math.Tan(num4 / num5);
+                    this.endAngleOffset = System.Math.Atan(num4 / num5);
                     this.endAngle = Constants.DEG_TO_RAD * 90.0 + this.endAngleOffset;
                     this.angleStep = this.angleStepDegrees * Constants.DEG_TO_RAD;
                     double d2 = this.startAngle + (this.endAngle - this.startAngle) / 2.0;

@@ -247,7 +247,7 @@ namespace Tekla.Structures.Model
         }
     }
 
-    /// <summary>A part along a polyline (its contour points); its solid is the boxes of its segments.</summary>
+    /// <summary>A part along a polyline (its contour points); its solid is the boxes of its segments, joined on the bisector plane of each corner.</summary>
     public class PolyBeam : Part
     {
         internal List<Point> GlobalPoints = new List<Point>();
@@ -270,11 +270,24 @@ namespace Tekla.Structures.Model
 
         internal override List<PartBox> GlobalBoxes()
         {
+            List<Point> points = new List<Point>();
+            foreach (Point p in GlobalPoints)
+                if (points.Count == 0 || Distance.PointToPoint(points[points.Count - 1], p) > 1e-9) points.Add(p);
             List<PartBox> boxes = new List<PartBox>();
-            for (int i = 0; i + 1 < GlobalPoints.Count; i++)
-                if (Distance.PointToPoint(GlobalPoints[i], GlobalPoints[i + 1]) > 1e-9)
-                    boxes.Add(AlongBox(GlobalPoints[i], GlobalPoints[i + 1]));
+            for (int i = 0; i + 1 < points.Count; i++)
+            {
+                PartBox box = AlongBox(points[i], points[i + 1]);
+                if (i > 0) box = box.Mitred(0, points[i], Bisector(points[i - 1], points[i], points[i + 1]));
+                if (i + 2 < points.Count) box = box.Mitred(1, points[i + 1], Bisector(points[i], points[i + 1], points[i + 2]));
+                boxes.Add(box);
+            }
             return boxes;
+        }
+
+        // Normal of the plane that halves the corner at b between the segments a -> b and b -> c.
+        private static Vector Bisector(Point a, Point b, Point c)
+        {
+            return new Vector(new Vector(b - a).GetNormal() + new Vector(c - b).GetNormal());
         }
 
         internal override List<Point> GlobalReferencePoints()

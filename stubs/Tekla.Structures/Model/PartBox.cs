@@ -5,18 +5,23 @@ using Tekla.Structures.Geometry3d;
 
 namespace Tekla.Structures.Model
 {
-    /// <summary>A box: corner Origin and three perpendicular edges Ex (along the part), Ey (height), Ez (width).</summary>
+    /// <summary>
+    /// A box: corner Origin and three perpendicular edges Ex (along the part), Ey (height), Ez (width). An end of it
+    /// (0 start, 1 end) may be cut on a plane (Mitred), as the segments of a poly beam are where they join.
+    /// </summary>
     internal class PartBox
     {
         internal readonly Point Origin;
         internal readonly Vector Ex, Ey, Ez;
+        internal readonly double[][] Ends;   // per end null (square) or {k0, kb, kc}: the end at k0 + kb b + kc c (fractions of Ex, Ey, Ez) past the square end
 
-        internal PartBox(Point origin, Vector ex, Vector ey, Vector ez)
+        internal PartBox(Point origin, Vector ex, Vector ey, Vector ez, double[] startCut = null, double[] endCut = null)
         {
             Origin = origin;
             Ex = ex;
             Ey = ey;
             Ez = ez;
+            Ends = new[] { startCut, endCut };
         }
 
         /// <summary>The box of a part between two points (global): x from start to end, y = up, z = x * y.</summary>
@@ -56,9 +61,17 @@ namespace Tekla.Structures.Model
             z = zz;
         }
 
+        /// <summary>This box with one end (0 start, 1 end) on the plane through a point with the given normal.</summary>
+        internal PartBox Mitred(int end, Point at, Vector normal)
+        {
+            double ex = Ex.Dot(normal);
+            double[] cut = { new Vector(at - Origin).Dot(normal) / ex - end, -Ey.Dot(normal) / ex, -Ez.Dot(normal) / ex };
+            return new PartBox(Origin, Ex, Ey, Ez, end == 0 ? cut : Ends[0], end == 1 ? cut : Ends[1]);
+        }
+
         internal PartBox Transformed(Matrix m)
         {
-            return new PartBox(m.Transform(Origin), m.TransformVector(Ex), m.TransformVector(Ey), m.TransformVector(Ez));
+            return new PartBox(m.Transform(Origin), m.TransformVector(Ex), m.TransformVector(Ey), m.TransformVector(Ez), Ends[0], Ends[1]);
         }
 
         internal PartBox ToCurrentPlane()
@@ -78,7 +91,14 @@ namespace Tekla.Structures.Model
 
         internal Point Corner(int a, int b, int c)
         {
-            return Origin + Ex * a + Ey * b + Ez * c;
+            return Origin + Ex * EndAt(a, b, c) + Ey * b + Ez * c;
+        }
+
+        // Where the end a (0 start, 1 end) is at the fractions b of the height and c of the width, as a fraction of Ex.
+        private double EndAt(int a, double b, double c)
+        {
+            double[] cut = Ends[a];
+            return cut == null ? a : a + cut[0] + cut[1] * b + cut[2] * c;
         }
 
         internal IEnumerable<Point> Corners()
@@ -93,14 +113,21 @@ namespace Tekla.Structures.Model
         internal List<Point[]> Faces()
         {
             Vector[] edges = { Ex, Ey, Ez };
+            int[][] steps = { new[] { 0, 0 }, new[] { 1, 0 }, new[] { 1, 1 }, new[] { 0, 1 } };
             List<Point[]> faces = new List<Point[]>();
             for (int k = 0; k < 3; k++)
             {
-                Vector e1 = edges[(k + 1) % 3], e2 = edges[(k + 2) % 3];
                 for (int side = 0; side < 2; side++)
                 {
-                    Point o = Origin + edges[k] * side;
-                    Point[] quad = { new Point(o), o + e1, o + e1 + e2, o + e2 };
+                    Point[] quad = new Point[4];
+                    for (int q = 0; q < 4; q++)
+                    {
+                        int[] at = new int[3];
+                        at[k] = side;
+                        at[(k + 1) % 3] = steps[q][0];
+                        at[(k + 2) % 3] = steps[q][1];
+                        quad[q] = Corner(at[0], at[1], at[2]);
+                    }
                     Vector outward = edges[k] * (side == 0 ? -1.0 : 1.0);
                     Vector normal = new Vector(quad[1] - quad[0]).Cross(new Vector(quad[2] - quad[0]));
                     if (normal.Dot(outward) < 0) Array.Reverse(quad);
@@ -110,28 +137,30 @@ namespace Tekla.Structures.Model
             return faces;
         }
 
-        // Distances of a point from the corner along the three edges, in mm.
-        private bool Local(Point p, out double[] coords, out double[] lengths)
+        // How far a point is inside the start and end, the two height and the two width faces, in mm along the edges.
+        private bool Margins(Point p, out double[] margins)
         {
             Vector[] edges = { Ex, Ey, Ez };
-            coords = new double[3];
-            lengths = new double[3];
+            double[] c = new double[3], l = new double[3];
+            margins = null;
             Vector d = new Vector(p - Origin);
             for (int i = 0; i < 3; i++)
             {
-                lengths[i] = edges[i].Length();
-                if (lengths[i] < 1e-9) return false;
-                coords[i] = d.Dot(edges[i]) / lengths[i];
+                l[i] = edges[i].Length();
+                if (l[i] < 1e-9) return false;
+                c[i] = d.Dot(edges[i]) / l[i];
             }
+            double b = c[1] / l[1], w = c[2] / l[2];
+            margins = new[] { c[0] - l[0] * EndAt(0, b, w), l[0] * EndAt(1, b, w) - c[0], c[1], l[1] - c[1], c[2], l[2] - c[2] };
             return true;
         }
 
-        /// <summary>True when the point lies strictly inside the box (more than tol from its surface).</summary>
+        /// <summary>True when the point lies strictly inside the box (more than tol from its surface; a cut end, where the next segment goes on, counts as inside).</summary>
         internal bool StrictlyContains(Point p, double tol)
         {
-            if (!Local(p, out double[] c, out double[] l)) return false;
-            for (int i = 0; i < 3; i++)
-                if (c[i] <= tol || c[i] >= l[i] - tol) return false;
+            if (!Margins(p, out double[] m)) return false;
+            for (int i = 0; i < 6; i++)
+                if (m[i] <= (i < 2 && Ends[i] != null ? -tol : tol)) return false;
             return true;
         }
 
@@ -139,21 +168,20 @@ namespace Tekla.Structures.Model
         internal List<double> SegmentHits(Point p1, Point p2)
         {
             List<double> hits = new List<double>();
-            if (!Local(p1, out double[] c1, out double[] l)) return hits;
-            Local(p2, out double[] c2, out _);
+            if (!Margins(p1, out double[] m1)) return hits;
+            Margins(p2, out double[] m2);
             const double tol = 1e-7;
             double tEnter = double.NegativeInfinity, tExit = double.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 6; i++)
             {
-                double d = c2[i] - c1[i];
+                double d = m2[i] - m1[i];
                 if (Math.Abs(d) < 1e-12)
                 {
-                    if (c1[i] < -tol || c1[i] > l[i] + tol) return hits;
+                    if (m1[i] < -tol) return hits;
                     continue;
                 }
-                double ta = (0.0 - c1[i]) / d, tb = (l[i] - c1[i]) / d;
-                tEnter = Math.Max(tEnter, Math.Min(ta, tb));
-                tExit = Math.Min(tExit, Math.Max(ta, tb));
+                if (d > 0) tEnter = Math.Max(tEnter, -m1[i] / d);
+                else tExit = Math.Min(tExit, -m1[i] / d);
             }
             if (tEnter > tExit + 1e-12) return hits;
             if (!double.IsInfinity(tEnter) && tEnter >= -tol && tEnter <= 1.0 + tol) hits.Add(Math.Max(0.0, Math.Min(1.0, tEnter)));
