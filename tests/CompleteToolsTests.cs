@@ -51,13 +51,23 @@ namespace DrawTools.Tests
         }
 
         [Theory]
-        [InlineData(false, "")]
+        [InlineData(null, false, "3000 209 0", "")]
         // the ends are outside by BorderDistanceAroundSide 100 + SymbolAroundSideHeight 7, the symbols 7 high
-        [InlineData(true, "6107 0 0 7; -107 0 0 7")]
-        public void SymCastMoldsidePutsTheSymbolOutsideTheCastSide(bool aroundElement, string aroundSymbols)
+        [InlineData(null, true, "3000 209 0", "6107 0 0 7 90; -107 0 0 7 270")]
+        // the view turned: the symbols at both ends stay half a turn apart
+        [InlineData("0.8 -0.6 0", true, "2274.6 1967.2 0", "-85.6 -64.2 0 7 306.869898; 4885.6 3664.2 0 7 126.869898")]
+        public void SymCastMoldsidePutsTheSymbolOutsideTheCastSide(string axisx, bool aroundElement, string castSide, string aroundSymbols)
         {
             using (SampleModel model = new SampleModel())
             {
+                if (axisx != null)
+                {
+                    XDocument xml = model.Saved;
+                    XElement hto = xml.Descendants("drawing").Single(d => (string)d.Attribute("name") == "SymCastMoldside").Element("view");
+                    hto.SetAttributeValue("axisx", axisx);
+                    hto.SetAttributeValue("axisy", "0.6 0.8 0");
+                    xml.Save(Path.Combine(model.Folder, "model.xml"));
+                }
                 MainForm form = model.Form();
                 if (aroundElement)
                     File.AppendAllLines(Path.Combine(model.Attributes, "CS_SymCastMoldSideDefs"),
@@ -65,9 +75,9 @@ namespace DrawTools.Tests
                 model.Run(form, 0, "rebarHookToolStripButton");
 
                 XElement[] symbols = SampleModel.Tagged(model.View("SymCastMoldside", "HTO"), "symbol").ToArray();
-                Assert.Equal("3000 209 0", (string)symbols.Single(s => (string)s.Attribute("file") == "SYM_1001").Attribute("point"));
+                Assert.Equal(castSide, (string)symbols.Single(s => (string)s.Attribute("file") == "SYM_1001").Attribute("point"));
                 Assert.Equal(aroundSymbols, string.Join("; ", symbols.Where(s => (string)s.Attribute("file") == "SYM_1003")
-                    .Select(s => s.Attribute("point").Value + " " + s.Attribute("height").Value)));
+                    .Select(s => s.Attribute("point").Value + " " + s.Attribute("height").Value + " " + s.Attribute("angle").Value)));
                 Assert.Equal(aroundElement ? 3 : 1, symbols.Length);
             }
         }

@@ -69,6 +69,31 @@ namespace DrawTools.Tests
             }
         }
 
+        [Fact]
+        public void CurvedDimlinesTakesTheSettingsOfASecondaryProfileByItsName()
+        {
+            using (SampleModel model = new SampleModel())
+            {
+                // two straight beams of the one secondary profile name in the list; no lines asked for on them
+                XDocument doc = model.Saved;
+                XElement view = doc.Descendants("drawing").Single(d => (string)d.Attribute("name") == "CurvedDimlines").Element("view");
+                for (int id = 1210; id < 1212; id++)
+                {
+                    doc.Descendants("polybeam").Single().AddAfterSelf(new XElement("beam", new XAttribute("id", id), new XAttribute("name", "SEC"), new XAttribute("profile", "100*100"),
+                        new XAttribute("material", "S235JR"), new XAttribute("start", $"{id - 209} 50000 600"), new XAttribute("end", $"{id + 791} 50000 600")));
+                    view.Add(new XElement("part", new XAttribute("model", id)));
+                }
+                doc.Save(Path.Combine(model.Folder, "model.xml"));
+                File.WriteAllLines(Path.Combine(model.Attributes, "standard.curveddimlines"), new[] { "lstNameSecondaryProfile00=SEC", "lstNumberReferenceLineOuter00=0",
+                    "lstNumberReferenceLineCenter00=0", "lstNumberReferenceLineInner00=0", "lstDimLineSetting00=", "lstStartDistanceVerticalDimensionLineLeft00=16",
+                    "lstStepDistanceHorizontalDimensionLine00=10" });
+                model.Run(model.Form(), 0, "endLineToolStripButton");
+
+                Assert.Equal(0, DrawTools.Core.Logger.GetInstance().NumberExceptions);
+                Assert.Equal(4, SampleModel.Tagged(model.View("CurvedDimlines", "Frontview"), "curveddim").Count());
+            }
+        }
+
         private static double[][] Points(XElement dim) =>
             ((string)dim.Attribute("points")).Split(';')
                 .Select(p => p.Trim().Split(' ').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray()).ToArray();

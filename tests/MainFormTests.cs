@@ -101,6 +101,22 @@ namespace DrawTools.Tests
         }
 
         [Fact]
+        public void ACorruptSettingsFileIsRebuiltOnItsFirstOpen()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dr001-" + Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(file, "<configuration><appSettings><add key=");
+            try
+            {
+                Assert.False(new BaseSettingConfigurationHandler().OpenConfiguration(file));
+                Assert.True(new BaseSettingConfigurationHandler().OpenConfiguration(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ToolMenuListsSelectsAndWritesTheSettingsFilesOfTheTool()
         {
             using (SampleModel model = new SampleModel())
@@ -109,8 +125,12 @@ namespace DrawTools.Tests
                 Directory.CreateDirectory(firm);
                 File.WriteAllText(Path.Combine(firm, "f.topviewdepth"), "");
                 File.WriteAllText(Path.Combine(firm, "a.topviewdepth"), "");
+                // the environment's copy of f.topviewdepth gives way to the firm's
+                string environment = Directory.CreateDirectory(Path.Combine(model.Folder, "environment")).FullName;
+                File.WriteAllText(Path.Combine(environment, "f.topviewdepth"), "");
                 XDocument xml = model.Saved;
-                xml.Root.AddFirst(new XElement("options", new XElement("option", new XAttribute("name", "XS_FIRM"), new XAttribute("value", firm))));
+                xml.Root.AddFirst(new XElement("options", new XElement("option", new XAttribute("name", "XS_FIRM"), new XAttribute("value", firm)),
+                    new XElement("option", new XAttribute("name", "XS_ENVIRONMENT"), new XAttribute("value", environment))));
                 xml.Save(Path.Combine(model.Folder, "model.xml"));
                 string attributes = model.Folder + @"\attributes\";
                 string selected = DrawingDefinerDefBase.GetSettingName("topviewdepth");

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -26,16 +27,26 @@ namespace DrawTools.Tests
             }
         }
 
-        [Fact]
-        public void SymFoundationPilesMarksTheLowerEndOfEachPileWithTheSymbolOfItsProfile()
+        [Theory]
+        [InlineData(false, "SYMBOL@1 0 -8000 0 h7", "-8000")]
+        // seen from above, the first pile raked to its foot at x = 500
+        [InlineData(true, "SYMBOL@1 500 0 0 h7", "0")]
+        public void SymFoundationPilesMarksTheLowerEndOfEachPileWithTheSymbolOfItsProfile(bool plan, string raked, string y)
         {
             using (SampleModel model = new SampleModel())
             {
+                if (plan)
+                {
+                    XDocument xml = model.Saved;
+                    xml.Descendants("view").Single(v => (string)v.Attribute("name") == "ELEVATIONVIEW").SetAttributeValue("axisy", "0 1 0");
+                    xml.Descendants("beam").Single(b => (string)b.Attribute("id") == "81").SetAttributeValue("end", "500 70000 -8000");
+                    xml.Save(Path.Combine(model.Folder, "model.xml"));
+                }
                 MainForm form = model.Form();
                 model.Run(form, 0, "stampToolStripButton");
 
                 // height = profile height / view scale 50; KASS_400 has no symbol in the list
-                Assert.Equal(new[] { "SYMBOL@1 0 -8000 0 h7", "SYMBOL@2 3000 -8000 0 h7", "SYMBOL_UND@1 6000 -8000 0 h8" },
+                Assert.Equal(new[] { raked, $"SYMBOL@2 3000 {y} 0 h7", $"SYMBOL_UND@1 6000 {y} 0 h8" },
                     Symbols(model.View("SymFoundationPiles", "ELEVATIONVIEW")));
             }
         }

@@ -1200,7 +1200,7 @@ namespace DrawTools
                     this._numberOfIterations = this._numberOfModes * this._numberOfDrawings;
                 }
                 
-                while (drawingEnum.MoveNext())
+                while (!_stopRequested && drawingEnum.MoveNext())
                 {
                     TSD.Drawing drawing = drawingEnum.Current;
                     
@@ -1555,8 +1555,17 @@ namespace DrawTools
                 
                 return;
             }
-            catch
+            catch (Exception ex)
             {
+                InformationLog.AddException(ex.ToString(), LogItemInformationType.NOTHING);
+
+                if (this._toolsArrayFirst && definitionApplied)
+                {
+                    this.SetArrayFromTempArray();
+                }
+
+                InformationLog.DeactivateDrawing();
+
                 return;
             }
             finally

@@ -72,7 +72,7 @@ internal sealed class CogDimensionDrawer : global::DrawTools.DrawingDefinerBase
                 {
                     DrawingObjectEnumerator dObjs = dView.GetAllObjects();
 
-                    doSaveDrawing = RemoveExistingDrawingObjects(dObjs, udaProgramNameValue);
+                    doSaveDrawing = RemoveExistingDrawingObjects(dObjs, udaProgramNameValue) | doSaveDrawing;
                     DrawDImCog(dView, masterAssembly, masterPart, ref doSaveDrawing);
                 }
                 if (doSaveDrawing && saveWorkInTool) drw.PlaceViews();

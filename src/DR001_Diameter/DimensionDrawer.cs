@@ -688,7 +688,7 @@ internal class DimensionDrawer
                             }
                         }
                     }
-                    double num11 = System.Math.Abs(num9 - num8);
+                    double num11 = num9 >= num8 ? System.Math.Abs(num9 - num8) : 0.0;
                     if (innerDiameter > 0 || bothDiameters > 0)
                     {
                         this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.INNER, num11, ref setPlane5);

@@ -169,8 +169,7 @@ internal sealed class Inflater
             {
                 if (storedRemaining > 0)
                 {
-                    int length = Math.Min(count, storedRemaining);
-                    reader.ReadRaw(buffer, offset, length);
+                    int length = reader.ReadRaw(buffer, offset, Math.Min(count, storedRemaining));
                     window.Write(buffer, offset, length);
                     storedRemaining -= length;
                     count -= length;
@@ -412,10 +411,15 @@ internal sealed class Inflater
             bits = 0u;
         }
 
-        internal void ReadRaw(byte[] buffer, int offset, int count)
+        internal int ReadRaw(byte[] buffer, int offset, int count)
         {
-            int read = stream.Read(buffer, offset, count);
+            int read = 0;
+            for (int last = 1; read < count && last > 0; read += last)
+            {
+                last = stream.Read(buffer, offset + read, count - read);
+            }
             position += read << 3;
+            return read;
         }
     }
 

@@ -102,7 +102,7 @@ namespace pelnovel
                 foreach (Point end in new Point[] { segment2.Point1, segment2.Point2 })
                 {
                     if (Geo.IsPointInLineSegment2D(segment1.Point1, segment1.Point2, end))
-                        found.Add(new Point(end));
+                        found.Add(new Point(end.X, end.Y, p.Z + ((end.X - p.X) * rx + (end.Y - p.Y) * ry) / (rLength * rLength) * (segment1.Point2.Z - p.Z)));
                 }
                 foreach (Point end in new Point[] { segment1.Point1, segment1.Point2 })
                 {

@@ -133,16 +133,17 @@ internal sealed class CurvedDimlinesDrawer : DrawingDefinerBase
 
                     for (int idx = 0; idx < secondaryBeams.Count; idx++)
                     {
-                        currDistance = def.lstStartDistanceVerticalDimensionLineLeft[idx];
-                        currDistanceMirr = -def.lstStartDistanceVerticalDimensionLineLeft[idx];
-                        distanceStep = def.lstStepDistanceHorizontalDimensionLine[idx];
-                        if (def.lstNumberReferenceLineCenter[idx] > 0 || def.lstNumberReferenceLineOuter[idx] > 0 || def.lstNumberReferenceLineInner[idx] > 0)
+                        int nameIdx = def.lstNameSecondaryProfile.IndexOf(secondaryBeams[idx].Name);
+                        currDistance = def.lstStartDistanceVerticalDimensionLineLeft[nameIdx];
+                        currDistanceMirr = -def.lstStartDistanceVerticalDimensionLineLeft[nameIdx];
+                        distanceStep = def.lstStepDistanceHorizontalDimensionLine[nameIdx];
+                        if (def.lstNumberReferenceLineCenter[nameIdx] > 0 || def.lstNumberReferenceLineOuter[nameIdx] > 0 || def.lstNumberReferenceLineInner[nameIdx] > 0)
                         {
                             FillDimList(model, view, secondaryBeams[idx],
-                                def.lstNumberReferenceLineInner[idx], def.lstNumberReferenceLineOuter[idx], def.lstNumberReferenceLineCenter[idx]);
+                                def.lstNumberReferenceLineInner[nameIdx], def.lstNumberReferenceLineOuter[nameIdx], def.lstNumberReferenceLineCenter[nameIdx]);
                         }
 
-                        CreateCurvedDimlines(view, ref handledDrawing, def.lstDimLineSetting[idx]); 
+                        CreateCurvedDimlines(view, ref handledDrawing, def.lstDimLineSetting[nameIdx]); 
 
                         if ((handledDrawing) && (saveWorkInTool))
                         {

@@ -86,7 +86,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
                         {
                             drw.PlaceViews();
                             TD.DrawingObjectEnumerator doe = view.GetAllObjects();
-                            hasChanged = RemoveExistingDrawingObjects(doe, udaProgramNameValue);
+                            hasChanged = RemoveExistingDrawingObjects(doe, udaProgramNameValue) | hasChanged;
 
                             this.drawingParts.Clear();
                             this.contourPoints.Clear();
@@ -100,7 +100,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
                             this.CollectMarks(model, view, mainBeam, doe);
                             this.PairMarksWithParts();
                             this.RemoveMarksOutsideContour();
-                            hasChanged = this.PlaceMarks(model, view);
+                            hasChanged = this.PlaceMarks(model, view) | hasChanged;
 
 
                             if (hasChanged && saveWorkInTool)
@@ -416,7 +416,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
             hand = true;
         }
 
-        if (MarkSettings.DeleteMarks)
+        if (hand && MarkSettings.DeleteMarks)
         {
             hand |= mark.mark.Delete();
         }
@@ -468,7 +468,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
 
 
 
-        if (MarkSettings.DeleteMarks)
+        if (hand && MarkSettings.DeleteMarks)
         {
             if (prt.mark.Delete())
             {

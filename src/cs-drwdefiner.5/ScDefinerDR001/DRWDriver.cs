@@ -247,7 +247,7 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 											for( int s=0;s<embednames.Length;s++ )
 											{
 												string sectionName = embednames[s];
-												if (sectionName == StringTable.GetString(25707) || IsPartSameByCriteria(model, containedPart, sectionName, param.UseSelectionfilterInsteadOfName))
+												if ((sectionName == StringTable.GetString(25707) || IsPartSameByCriteria(model, containedPart, sectionName, param.UseSelectionfilterInsteadOfName)) && !embeds.Exists(e => e.part.Identifier.Equals(containedPart.Identifier)))
 												{
 													EmbedEntry emi = new EmbedEntry();
 													emi.part = containedPart;
@@ -288,7 +288,7 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 													for( int s=0;s<embednames.Length;s++ )
 													{
 														string sectionName = embednames[s];
-														if (sectionName == StringTable.GetString(25707) || IsPartSameByCriteria(model, cp, sectionName, param.UseSelectionfilterInsteadOfName))
+														if ((sectionName == StringTable.GetString(25707) || IsPartSameByCriteria(model, cp, sectionName, param.UseSelectionfilterInsteadOfName)) && !embeds.Exists(e => e.part.Identifier.Equals(cp.Identifier)))
 														{
 															EmbedEntry emi = new EmbedEntry();
 															emi.part = cp;
@@ -415,7 +415,10 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 					}
 					if(iRef == null ||
 						iCen == null)
+					{
+						breptointersect.Delete();
 						continue;
+					}
 					Point cenPoint = null;
 					Point refPoint = null;
 					if(iRef.Count > 0 && iCen.Count > 0)

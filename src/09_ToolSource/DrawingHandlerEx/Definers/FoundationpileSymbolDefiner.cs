@@ -173,7 +173,7 @@ internal sealed class FoundationPilesDrawer : DrawingDefinerBase
         //which point ist lower, takes it 
         double xInsert;
         double yInsert;
-        if (pTempBeamP1.Z > pTempBeamP2.Z)
+        if (pTempBeamP1.Z < pTempBeamP2.Z)
         {
             xInsert = pTempBeamP1.X;
             yInsert = pTempBeamP1.Y;
@@ -209,8 +209,8 @@ internal sealed class FoundationPilesDrawer : DrawingDefinerBase
             if (symCastmark.Insert())
             {
                 symCastmark.SetUserProperty(udaProgramName, udaProgramNameValue);
+                success = true;
             }
-            success = true;
         }
         else
         {

@@ -29,7 +29,7 @@ static class Launcher
         {
             MainForm mForm = new MainForm();
             mForm.Show(TeklaStructures.MainWindow);
-            if (mForm.ContainsFocus)
+            if (!mForm.IsDisposed)
             {
                 Application.Run(mForm);
             }

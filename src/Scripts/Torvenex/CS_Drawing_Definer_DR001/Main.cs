@@ -96,7 +96,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
           {
             DrawingObjectEnumerator objEnum = view.GetAllObjects();
             // Remove symbols that previously added
-            anyChangesMade = RemoveExistingDrawingObjects(objEnum, udaProgramNameValue);
+            anyChangesMade = RemoveExistingDrawingObjects(objEnum, udaProgramNameValue) | anyChangesMade;
 
             AddSymbolsAtPosition(model, view, mainpart, ref anyChangesMade);
           }
@@ -434,15 +434,15 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
     {
       angleToGiven = 0;
     }
-    else if (angleToX == 0 || angleToX == 180)
+    else if (Compare.EQ(angleToX, 0) || Compare.EQ(angleToX, 180))
     {
       angleToGiven = angleToX;
     }
-    else if (angleToY == 0)
+    else if (Compare.EQ(angleToY, 0))
     {
       angleToGiven = 270;
     }
-    else if (angleToY == 180)
+    else if (Compare.EQ(angleToY, 180))
     {
       angleToGiven = 90;
     }
@@ -460,8 +460,8 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
       if (symCastSide.Insert())
       {
         symCastSide.SetUserProperty(udaProgramName, udaProgramNameValue);
+        anyChangesMade = true;
       }
-      anyChangesMade = true;
     }
     #endregion
     #region MoldSide
@@ -477,8 +477,8 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
       if (symMoldSide.Insert())
       {
         symMoldSide.SetUserProperty(udaProgramName, udaProgramNameValue);
+        anyChangesMade = true;
       }
-      anyChangesMade = true;
     }
     #endregion
     #region MoldSideAroundElement
@@ -503,7 +503,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
           if (Compare.GE(vectorOrigin.Y, 0))
             angle = 180 + Math.Abs(angleToYMSAE);
           else
-            angle = 180 + Math.Abs(90 + angleToYMSAE);
+            angle = 180 + Math.Abs(angleToYMSAE);
         }
 
         string[] singleSymDefM = this.SymCastMoldSideDefs.MoldSideSymbolAroundElement.Split(new char[] { '@' });
@@ -517,8 +517,8 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
         if (symMoldSide.Insert())
         {
           symMoldSide.SetUserProperty(udaProgramName, udaProgramNameValue);
+          anyChangesMade = true;
         }
-        anyChangesMade = true;
       }
     }
     #endregion

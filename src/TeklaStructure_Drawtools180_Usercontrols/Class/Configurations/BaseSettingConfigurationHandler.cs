@@ -53,6 +53,7 @@ namespace DrawTools
                 try
                 {
                     // config file is corrupt. rebuild it.
+                    this.ConfigurationFile = filePath;
                     this.RecreateConfigurationFile();
                 }
                 catch { }

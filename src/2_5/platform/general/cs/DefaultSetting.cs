@@ -174,6 +174,7 @@ namespace DrawTools
                 activeSessionUserRoleConfigurationElement.Options = options;
                 activeSessionUserRoleConfigurationElement.WhichDrawings = whichDrawings;
                 activeSessionUserRoleConfigurationElement.WindowGeometry = windowGeometry;
+                activeSessionUserRoleConfigurationElement.ContextMenuFileFullPath = contextMenuFileFullPath;
             }
 
             _currentMasterSettings.InsertApplicationElementValue(StringTable.GetString(26034), programName);

@@ -151,6 +151,19 @@ namespace DrawTools.Core
 				List<string> listFileNames = new List<string>();
 				string CheckPath = myModel.GetInfo().ModelPath;
 				
+				Tekla.Structures.TeklaStructuresSettings.GetAdvancedOption("XS_ENVIRONMENT", ref CheckPath);
+				if (CheckPath.Length > 0)
+				{
+					if (CheckPath[CheckPath.Length - 1] != '\\')
+						CheckPath += "\\";
+					listFileNames.Clear();
+					listFileNames = SearchForFile(CheckPath, extension);
+					foreach (string fileName in listFileNames)
+					{
+						AddItemIntoFileNameList(fileName, ref listWithResults);
+					}
+				}
+
 				Tekla.Structures.TeklaStructuresSettings.GetAdvancedOption("XS_PROJECT", ref CheckPath);
 				string[] searchList = CheckPath.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 				foreach (string CheckPath2 in searchList) 
@@ -167,19 +180,6 @@ namespace DrawTools.Core
 				}
 
 				Tekla.Structures.TeklaStructuresSettings.GetAdvancedOption("XS_FIRM", ref CheckPath);
-				if (CheckPath.Length > 0)
-				{
-					if (CheckPath[CheckPath.Length - 1] != '\\')
-						CheckPath += "\\";
-					listFileNames.Clear();
-					listFileNames = SearchForFile(CheckPath, extension);
-					foreach (string fileName in listFileNames)
-					{
-						AddItemIntoFileNameList(fileName, ref listWithResults);
-					}
-				}
-
-				Tekla.Structures.TeklaStructuresSettings.GetAdvancedOption("XS_ENVIRONMENT", ref CheckPath);
 				if (CheckPath.Length > 0)
 				{
 					if (CheckPath[CheckPath.Length - 1] != '\\')

@@ -117,7 +117,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                         {
                             DrawingObjectEnumerator topViewAllObjects = topView.GetAllObjects();
 
-                            drawingChanged = this.RemoveExistingDrawingObjects(topViewAllObjects, this.udaProgramNameValue);
+                            drawingChanged = this.RemoveExistingDrawingObjects(topViewAllObjects, this.udaProgramNameValue) | drawingChanged;
 
                             this.distanceCounter = this.TeklaToolSettings.StartDistanceHorizontalDimensionLineBottom * DrawTools.Core.TeklaComponentHandler.Drawings.View.GetView(ref topView).Scale;
                             this.distanceCounterStep = this.TeklaToolSettings.StepDistanceHorizontalDimensionLine * DrawTools.Core.TeklaComponentHandler.Drawings.View.GetView(ref topView).Scale;
@@ -290,6 +290,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
             int sqlLengh = 0;
             double minComparePointX = 0.0;
             double minComparePointY = 0.0;
+            bool firstMaterialPassed = false;
 
             // Bemaßungen miteinander vergleichen:
             foreach (DL_Material dLMaterial in this.materialRegister.GetSequencedDimlinesMaterials(StringTable.GetString(27013), true, false))
@@ -298,10 +299,11 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                 if (dLMaterial == firstMainDimensionLineMaterial)
                 {
                     similiarIndex = rndMaterial1stLineCounter + 1;
+                    firstMaterialPassed = true;
                 }
                 else
                 {
-                    similiarIndex = 0;
+                    similiarIndex = firstMaterialPassed ? 0 : this.primaryPartsDimList.Count;
                 }
 
                 for (int secondAssemblyDimCounter = similiarIndex; secondAssemblyDimCounter < this.primaryPartsDimList.Count; secondAssemblyDimCounter++)
@@ -489,6 +491,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                                                             }
                                                         }
 
+                                                        foundContour = true;
                                                         break;
                                                     }
                                                 }
@@ -626,7 +629,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
         }
         else
         {
-            attributes = new StraightDimensionSet.StraightDimensionSetAttributes(null, attributesFile);
+            attributes = new StraightDimensionSet.StraightDimensionSetAttributes((Tekla.Structures.Drawing.ModelObject)null);
             if (this.TeklaToolSettings.DimLineDimensionType == 0)
             {
                 attributes.DimensionType = DimensionSetBaseAttributes.DimensionTypes.Relative;

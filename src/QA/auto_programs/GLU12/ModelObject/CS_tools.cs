@@ -113,7 +113,7 @@ class ReportUtilities
         string separatedWanted = wanted_values.Replace('"', ' ');
 
         // Split by separator
-        separatedWanted.Trim();
+        separatedWanted = separatedWanted.Trim();
         string[] wantedProps = separatedWanted.Split(new char[] { separator });
 
         for (int x = 0; x < wantedProps.Length; x++)

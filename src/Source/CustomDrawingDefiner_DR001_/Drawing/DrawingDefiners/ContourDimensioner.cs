@@ -384,8 +384,8 @@ internal sealed class ContourDimensioner : DrawingDefinerBase
         List<Point> sorted = new List<Point>(points);
         sorted.Sort((a, b) =>
         {
-            int result = GetAlong(a, side).CompareTo(GetAlong(b, side));
-            return result != 0 ? result : GetDepth(b, side).CompareTo(GetDepth(a, side));
+            int order = GetAlong(a, side).CompareTo(GetAlong(b, side));
+            return order != 0 ? order : GetDepth(b, side).CompareTo(GetDepth(a, side));
         });
 
         PointList result = new PointList();

@@ -80,7 +80,10 @@ namespace DrawTools.Core
                             }
 
                             if (referenceLine == null || centerLine == null)
+                            {
+                                newPart.Delete();
                                 break;
+                            }
 
                             if (referenceLine.Count > 0 && centerLine.Count > 0)
                             {

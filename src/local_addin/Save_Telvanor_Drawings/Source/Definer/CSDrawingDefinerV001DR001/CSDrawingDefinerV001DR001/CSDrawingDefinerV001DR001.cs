@@ -73,6 +73,7 @@ internal sealed class ModelDrawingDefiner : DrawingDefinerBase
                     }
                     catch
                     {
+                        InformationLog.AddWarning("No configuration for drawing " + this.drawingName + " in " + WizardDefs.Settings.FileName, LogItemInformationType.NOTHING);
                     }
                 }
             }
