@@ -286,8 +286,8 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
       return;
     }
 
-    Point moldSidePoint = new Point();
-    Point castSidePoint = new Point();
+    Point moldSidePoint = null;
+    Point castSidePoint = null;
     Point turnPoint = new Point();
 
     CoordinateSystem coordinateSystem = mainpart.GetCoordinateSystem();
@@ -422,7 +422,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
     Trim(ref castSidePoint);
     Trim(ref moldSidePoint);
 
-    rotation = new Vector(new Point(castSidePoint - moldSidePoint));
+    rotation = new Vector(new Point((castSidePoint ?? origin) - (moldSidePoint ?? origin)));
     x_axis = new Vector(0, 1, 0);
     angleToX = (x_axis.GetAngleBetween(rotation));
     angleToX *= pelnovel.Constants.RAD_TO_DEG;
