@@ -25,7 +25,7 @@ namespace DrawTools.Tests
                 string folder = ProgramFolder;
                 while (!Directory.Exists(Path.Combine(folder, "src")))
                     folder = Path.GetDirectoryName(folder);
-                return Path.Combine(folder, "src", "CS_Drawing_Definer__DR001_", DefaultSetting.GetInstance().DefSettingFilename);
+                return Path.Combine(folder, "src", DefaultSetting.GetInstance().DefSettingFilename);
             }
         }
 

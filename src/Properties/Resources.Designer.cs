@@ -1,4 +1,4 @@
-namespace GaldeTor.Properties
+namespace DrawTools.Properties
 {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0"), global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     internal class Resources
@@ -17,7 +17,7 @@ namespace GaldeTor.Properties
             {
                 if (object.ReferenceEquals(resourceMan, null))
                 {
-                    global::System.Resources.ResourceManager manager = new global::System.Resources.ResourceManager("GaldeTor.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager manager = new global::System.Resources.ResourceManager("DrawTools.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = manager;
                 }
                 return resourceMan;
