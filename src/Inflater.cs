@@ -139,8 +139,7 @@ internal sealed class Inflater
             if (blockType == StoredBlock)
             {
                 reader.AlignToByte();
-                int length = reader.ReadBits(16) ^ StoredLengthKey;
-                storedRemaining = length;
+                storedRemaining = reader.ReadBits(16) ^ StoredLengthKey;
                 codes = null;
                 blockDone = true;
             }

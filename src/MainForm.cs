@@ -56,9 +56,9 @@ namespace DrawTools
             
             UIPosition p = new UIPosition(this, true);
             
-            this._toolsArray = new bool[14];
+            this._toolsArray = new bool[(int)ToolNumbers.LASTNOTUSED];
             
-            this._toolsTempArray = new bool[14];
+            this._toolsTempArray = new bool[(int)ToolNumbers.LASTNOTUSED];
             
             this.InitializeFromFile();
             
@@ -145,9 +145,7 @@ namespace DrawTools
         {
             // Default settings
             
-            DefaultSetting SetObj = this.SetObj;
-            
-            SetObj.SettingFilename = Application.StartupPath + StringTable.GetString(27252) + this.SetObj.DefSettingFilename;
+            this.SetObj.SettingFilename = Application.StartupPath + StringTable.GetString(27252) + this.SetObj.DefSettingFilename;
             
             this.SetObj.ReadFromFile();
             
@@ -220,7 +218,7 @@ namespace DrawTools
         private void SetOptions( bool onOff )
         {
             string newOptions = String.Empty;
-            for (int i = 0; i < 14; i++)
+            for (int i = 0; i < (int)ToolNumbers.LASTNOTUSED; i++)
             {
                 if   ( ( i == 13 ) && ( onOff ) )
                 {
@@ -514,14 +512,14 @@ namespace DrawTools
         
         private string GetAllOffString()
         {
-            string onStringLocal = String.Empty;
+            string allOffString = String.Empty;
             
-            for (int i = 0; i < 14; i++)
+            for (int i = 0; i < (int)ToolNumbers.LASTNOTUSED; i++)
             {
-                onStringLocal = onStringLocal + StringTable.GetString(24826);
+                allOffString = allOffString + StringTable.GetString(24826);
             }
             
-            return onStringLocal;
+            return allOffString;
         }
         
         private string GetCheckedState( List< string > localCheckedToolItems )
@@ -553,9 +551,7 @@ namespace DrawTools
         
         private void SaveToSettings()
         {
-            DefaultSetting SetObj = this.SetObj;
-            
-            SetObj.Options = String.Empty;
+            this.SetObj.Options = String.Empty;
             
             for ( int i = 0; i < this._toolsArray.Length; i++ )
             {
@@ -1586,9 +1582,9 @@ namespace DrawTools
         
         private void StampDrawing()
         {
-            foreach (string localAdv in this._selectedNamesList)
+            foreach (string settingName in this._selectedNamesList)
             {
-                DrawingDefinerDefBase.SetSettingName(localAdv);
+                DrawingDefinerDefBase.SetSettingName(settingName);
             }
         }
         
@@ -1600,16 +1596,16 @@ namespace DrawTools
         
         private void SetPercentageToProgressBar()
         {
-            int numberiterate = 0;
+            int percentage = 0;
             
             if (this._numberOfIterations != 0)
             {
-                numberiterate = 100 * this._iterationsCounter / this._numberOfIterations;
+                percentage = 100 * this._iterationsCounter / this._numberOfIterations;
             }
 
-            if (numberiterate > 100) numberiterate = 100;
+            if (percentage > 100) percentage = 100;
 
-            this.toolStripProgressBarDrawings.Value = numberiterate;
+            this.toolStripProgressBarDrawings.Value = percentage;
             
             System.Windows.Forms.Application.DoEvents();
         }
@@ -1647,7 +1643,7 @@ namespace DrawTools
         {
             int width = 0;
             
-            int localNumber = 0;
+            int visibleToolCount = 0;
             
             string toolbarOptionalString = this.SetObj.VisibleTools;
             
@@ -1655,13 +1651,13 @@ namespace DrawTools
             {
                 if (toolbarOptionalString.Substring(iii, 1).Equals(StringTable.GetString(24809)))
                 {
-                    localNumber++;
+                    visibleToolCount++;
                 }
             }
             
             width = driverComboBox.Width + startToolStripButton.Width + 60;
             
-            width = width + (localNumber * 26);
+            width = width + (visibleToolCount * 26);
             
             this.Width = width;
         }

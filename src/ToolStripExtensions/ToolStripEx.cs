@@ -24,11 +24,11 @@ namespace ToolStripExtensions
             base.WndProc(ref m);
             if (this._ClickThrough)
             {
-                if (m.Msg == 0x21)
+                if (m.Msg == NativeConstants.WmMouseActivate)
                 {
-                    if (m.Result == (IntPtr) 2)
+                    if (m.Result == (IntPtr) NativeConstants.MaActivateAndEat)
                     {
-                        m.Result = (IntPtr) 1;
+                        m.Result = (IntPtr) NativeConstants.MaActivate;
                     }
                 }
             }
