@@ -2,5 +2,5 @@ internal class NamedCount
 {
 	public string Label;
 
-	public int Count;
+	public int Material;
 }

@@ -21,12 +21,12 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
     private DrawingHandler m_drawingHandler;
     private double distanceCounter;
     private double distanceCounterStep;
-    private DL_Material k_keepMaterial;
+    private DL_Material currentMaterial;
     private double minYOfMainPart;
     private double maxYOfMainPart;
     private double zTopPlaneOfCastUnitMainPart;
     private ArrayList primaryPartsDimList = new ArrayList();
-    private ArrayList dependingpartnamesmaterial2Dimlines = new ArrayList();
+    private ArrayList prefixGroups = new ArrayList();
 
     // ======================================================================
     // Konstruktor
@@ -132,13 +132,13 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                             this.primaryPartsDimList.Clear();
 
                             // Prepare Material depending prefix parts list
-                            this.dependingpartnamesmaterial2Dimlines.Clear();
+                            this.prefixGroups.Clear();
                             foreach (string ss in this.TeklaToolSettings.lstPrefixForGroupingParts)
                             {
                                 NamedCount newEntry = new NamedCount();
                                 newEntry.Label = ss;
-                                newEntry.Count = -1;
-                                this.dependingpartnamesmaterial2Dimlines.Add(newEntry);
+                                newEntry.Material = -1;
+                                this.prefixGroups.Add(newEntry);
                             }
 
                             isMainPart = true;
@@ -171,7 +171,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                             // Gesamtbemaßung
                             if (this.TeklaToolSettings.DrawDimlinesTotal)
                             {
-                                string totalAttributesFile = this.GetregisterFileLocationOrPartMarking(mdl, assemblyMainPart.Name);
+                                string totalAttributesFile = this.GetDimensionAttributesFile(mdl, assemblyMainPart.Name);
                                 StraightDimensionSet.StraightDimensionSetAttributes totalAttributes;
                                 if (totalAttributesFile.Length > 0)
                                 {
@@ -217,10 +217,10 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
             // Now settings are for origin TransformationPlan
             mdl.GetWorkPlaneHandler().SetCurrentTransformationPlane(originalTransformationPlane);
         }
-        catch (Exception dddE)
+        catch (Exception ex)
         {
             mdl.GetWorkPlaneHandler().SetCurrentTransformationPlane(originalTransformationPlane);
-            InformationLog.AddException(dddE.ToString(), LogItemInformationType.NOTHING);
+            InformationLog.AddException(ex.ToString(), LogItemInformationType.NOTHING);
         }
 
         if (drawingChanged && saveWorkInTool)
@@ -239,93 +239,91 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
     {
         foreach (DL_Material dLMaterial in this.materialRegister.GetSequencedDimlinesMaterials(StringTable.GetString(27013), true, false))
         {
-            int rndMaterial1stLineCounter = 0;
+            int lineIndex = 0;
             DL_Material firstMainDimensionLineMaterial = dLMaterial;
-            while (rndMaterial1stLineCounter < this.primaryPartsDimList.Count)
+            while (lineIndex < this.primaryPartsDimList.Count)
             {
-                PointList dl_x = ((DimensionLineLayout)this.primaryPartsDimList[rndMaterial1stLineCounter]).GetTextPoints(firstMainDimensionLineMaterial);
-                this.DistanceByXorY(ref dl_x);
+                PointList dl_x = ((DimensionLineLayout)this.primaryPartsDimList[lineIndex]).GetTextPoints(firstMainDimensionLineMaterial);
+                this.RemoveDuplicateX(ref dl_x);
 
-                rndMaterial1stLineCounter++;
+                lineIndex++;
             }
         }
 
         foreach (DL_Material dLMaterial in this.materialRegister.GetSequencedDimlinesMaterials(StringTable.GetString(27013), true, false))
         {
-            for (int rndMaterial1stLineCounter = 0; rndMaterial1stLineCounter < this.primaryPartsDimList.Count; rndMaterial1stLineCounter++)
+            for (int lineIndex = 0; lineIndex < this.primaryPartsDimList.Count; lineIndex++)
             {
-                int firstMainDimensionLineMaterialInt = (int)dLMaterial;
-
-                this.drawingMainLineMarkingFromXY(firstMainDimensionLineMaterialInt, rndMaterial1stLineCounter, Quadrant.Y);
+                this.drawingMainLineMarkingFromXY((int)dLMaterial, lineIndex, Quadrant.Y);
             }
         }
     }
 
-    private void drawingMainLineMarkingFromXY(int firstMainDimensionLineMaterialInt, int rndMaterial1stLineCounter, Quadrant markerPointsTag)
+    private void drawingMainLineMarkingFromXY(int firstMainDimensionLineMaterialInt, int lineIndex, Quadrant markerPointsTag)
     {
-        DimensionLineLayout unncompliantPointsDimLineCast = (DimensionLineLayout)this.primaryPartsDimList[rndMaterial1stLineCounter];
+        DimensionLineLayout dimLine = (DimensionLineLayout)this.primaryPartsDimList[lineIndex];
         DL_Material firstMainDimensionLineMaterial = (DL_Material)firstMainDimensionLineMaterialInt;
 
         int compareCount = 0;
         switch (markerPointsTag)
         {
             case Quadrant.X:
-                compareCount = unncompliantPointsDimLineCast.GetMidPoints(firstMainDimensionLineMaterial).Count;
+                compareCount = dimLine.GetMidPoints(firstMainDimensionLineMaterial).Count;
                 break;
             case Quadrant.Y:
-                compareCount = unncompliantPointsDimLineCast.GetTextPoints(firstMainDimensionLineMaterial).Count;
+                compareCount = dimLine.GetTextPoints(firstMainDimensionLineMaterial).Count;
                 break;
             case Quadrant.MaxX:
-                compareCount = unncompliantPointsDimLineCast.GetStartPoints(firstMainDimensionLineMaterial).Count;
+                compareCount = dimLine.GetStartPoints(firstMainDimensionLineMaterial).Count;
                 break;
             case Quadrant.MaxY:
-                compareCount = unncompliantPointsDimLineCast.GetEndPoints(firstMainDimensionLineMaterial).Count;
+                compareCount = dimLine.GetEndPoints(firstMainDimensionLineMaterial).Count;
                 break;
         }
 
         if (compareCount > 2)
         {
-            double doubleminimumUniversaly = 0.0001;
-            int similiarIndex = 0;
-            int sqlLengh = 0;
-            double minComparePointX = 0.0;
-            double minComparePointY = 0.0;
+            double tolerance = 0.0001;
+            int startIndex = 0;
+            int otherCount = 0;
+            double coordinate = 0.0;
+            double otherCoordinate = 0.0;
             bool firstMaterialPassed = false;
 
             // Bemaßungen miteinander vergleichen:
             foreach (DL_Material dLMaterial in this.materialRegister.GetSequencedDimlinesMaterials(StringTable.GetString(27013), true, false))
             {
-                int secondToFirstMainDimensionLineMaterialInt = (int)dLMaterial;
+                int materialIndex = (int)dLMaterial;
                 if (dLMaterial == firstMainDimensionLineMaterial)
                 {
-                    similiarIndex = rndMaterial1stLineCounter + 1;
+                    startIndex = lineIndex + 1;
                     firstMaterialPassed = true;
                 }
                 else
                 {
-                    similiarIndex = firstMaterialPassed ? 0 : this.primaryPartsDimList.Count;
+                    startIndex = firstMaterialPassed ? 0 : this.primaryPartsDimList.Count;
                 }
 
-                for (int secondAssemblyDimCounter = similiarIndex; secondAssemblyDimCounter < this.primaryPartsDimList.Count; secondAssemblyDimCounter++)
+                for (int otherIndex = startIndex; otherIndex < this.primaryPartsDimList.Count; otherIndex++)
                 {
-                    DimensionLineLayout unncompliantPointsDimLineCastCompare = (DimensionLineLayout)this.primaryPartsDimList[secondAssemblyDimCounter];
+                    DimensionLineLayout otherDimLine = (DimensionLineLayout)this.primaryPartsDimList[otherIndex];
                     switch (markerPointsTag)
                     {
                         case Quadrant.X:
-                            sqlLengh = unncompliantPointsDimLineCastCompare.GetMidPoints(dLMaterial).Count;
+                            otherCount = otherDimLine.GetMidPoints(dLMaterial).Count;
                             break;
                         case Quadrant.Y:
-                            sqlLengh = unncompliantPointsDimLineCastCompare.GetTextPoints(dLMaterial).Count;
+                            otherCount = otherDimLine.GetTextPoints(dLMaterial).Count;
                             break;
                         case Quadrant.MaxX:
-                            sqlLengh = unncompliantPointsDimLineCastCompare.GetStartPoints(dLMaterial).Count;
+                            otherCount = otherDimLine.GetStartPoints(dLMaterial).Count;
                             break;
                         case Quadrant.MaxY:
-                            sqlLengh = unncompliantPointsDimLineCastCompare.GetEndPoints(dLMaterial).Count;
+                            otherCount = otherDimLine.GetEndPoints(dLMaterial).Count;
                             break;
                     }
 
-                    if (compareCount != sqlLengh)
+                    if (compareCount != otherCount)
                     {
                         continue;
                     }
@@ -337,26 +335,24 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                             switch (markerPointsTag)
                             {
                                 case Quadrant.X:
-                                    minComparePointX = unncompliantPointsDimLineCast.GetMidPoints(firstMainDimensionLineMaterial)[linePointsCounter].X;
-                                    minComparePointY = unncompliantPointsDimLineCastCompare.GetMidPoints(dLMaterial)[linePointsCounter].X;
+                                    coordinate = dimLine.GetMidPoints(firstMainDimensionLineMaterial)[linePointsCounter].X;
+                                    otherCoordinate = otherDimLine.GetMidPoints(dLMaterial)[linePointsCounter].X;
                                     break;
                                 case Quadrant.Y:
-                                    minComparePointX = unncompliantPointsDimLineCast.GetTextPoints(firstMainDimensionLineMaterial)[linePointsCounter].X;
-                                    minComparePointY = unncompliantPointsDimLineCastCompare.GetTextPoints(dLMaterial)[linePointsCounter].X;
+                                    coordinate = dimLine.GetTextPoints(firstMainDimensionLineMaterial)[linePointsCounter].X;
+                                    otherCoordinate = otherDimLine.GetTextPoints(dLMaterial)[linePointsCounter].X;
                                     break;
                                 case Quadrant.MaxX:
-                                    minComparePointX = unncompliantPointsDimLineCast.GetStartPoints(firstMainDimensionLineMaterial)[linePointsCounter].Y;
-                                    minComparePointY = unncompliantPointsDimLineCastCompare.GetStartPoints(dLMaterial)[linePointsCounter].Y;
+                                    coordinate = dimLine.GetStartPoints(firstMainDimensionLineMaterial)[linePointsCounter].Y;
+                                    otherCoordinate = otherDimLine.GetStartPoints(dLMaterial)[linePointsCounter].Y;
                                     break;
                                 case Quadrant.MaxY:
-                                    minComparePointX = unncompliantPointsDimLineCast.GetEndPoints(firstMainDimensionLineMaterial)[linePointsCounter].Y;
-                                    minComparePointY = unncompliantPointsDimLineCastCompare.GetEndPoints(dLMaterial)[linePointsCounter].Y;
+                                    coordinate = dimLine.GetEndPoints(firstMainDimensionLineMaterial)[linePointsCounter].Y;
+                                    otherCoordinate = otherDimLine.GetEndPoints(dLMaterial)[linePointsCounter].Y;
                                     break;
                             }
 
-                            double linePointCompareSub = Math.Abs(minComparePointX - minComparePointY);
-
-                            if (linePointCompareSub > doubleminimumUniversaly)
+                            if (Math.Abs(coordinate - otherCoordinate) > tolerance)
                             {
                                 triggerForEqual = false;
                                 break;
@@ -368,16 +364,16 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                             switch (markerPointsTag)
                             {
                                 case Quadrant.X:
-                                    unncompliantPointsDimLineCastCompare.ShowDiagonal[secondToFirstMainDimensionLineMaterialInt] = true;
+                                    otherDimLine.ShowDiagonal[materialIndex] = true;
                                     break;
                                 case Quadrant.Y:
-                                    unncompliantPointsDimLineCastCompare.ShowArc[secondToFirstMainDimensionLineMaterialInt] = true;
+                                    otherDimLine.ShowArc[materialIndex] = true;
                                     break;
                                 case Quadrant.MaxX:
-                                    unncompliantPointsDimLineCastCompare.ShowHorizontal[secondToFirstMainDimensionLineMaterialInt] = true;
+                                    otherDimLine.ShowHorizontal[materialIndex] = true;
                                     break;
                                 case Quadrant.MaxY:
-                                    unncompliantPointsDimLineCastCompare.ShowVertical[secondToFirstMainDimensionLineMaterialInt] = true;
+                                    otherDimLine.ShowVertical[materialIndex] = true;
                                     break;
                             }
                         }
@@ -393,7 +389,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
     private void AddTotalMonitorEntrys(Model mdl, View topViewMain, Point topLineMarkingStart, Point topLineMarkingEnd, DrawingObjectEnumerator allViewObjects)
     {
         allViewObjects.Reset();
-        ArrayList insertedSolidTracker = new ArrayList();
+        ArrayList handledAssemblyIds = new ArrayList();
         while (allViewObjects.MoveNext())
         {
             Tekla.Structures.Drawing.Part viewPart = allViewObjects.Current as Tekla.Structures.Drawing.Part;
@@ -407,18 +403,18 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                 Tekla.Structures.Model.Part modelPart = mdl.SelectModelObject(viewPart.ModelIdentifier) as Tekla.Structures.Model.Part;
                 if (modelPart != null)
                 {
-                    Assembly regressAssembly = modelPart.GetAssembly();
-                    if (!insertedSolidTracker.Contains(regressAssembly.Identifier.ID))
+                    Assembly partAssembly = modelPart.GetAssembly();
+                    if (!handledAssemblyIds.Contains(partAssembly.Identifier.ID))
                     {
-                        insertedSolidTracker.Add(regressAssembly.Identifier.ID);
+                        handledAssemblyIds.Add(partAssembly.Identifier.ID);
 
-                        ArrayList regressSecondAssemblies = regressAssembly.GetSubAssemblies();
-                        if (regressSecondAssemblies.Count > 0)
+                        ArrayList subAssemblies = partAssembly.GetSubAssemblies();
+                        if (subAssemblies.Count > 0)
                         {
-                            ArrayList ct_assemblySecondaries2 = new ArrayList();
+                            ArrayList handledSubAssemblyIds = new ArrayList();
 
                             // find assemblies/beams using the same material as castunitmain part going inside fullu contour elements.
-                            foreach (Assembly assemblyEntry in regressSecondAssemblies)
+                            foreach (Assembly assemblyEntry in subAssemblies)
                             {
                                 ArrayList ct_assemblySecondaries = assemblyEntry.GetSecondaries();
 
@@ -429,8 +425,8 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                                 }
 
                                 Tekla.Structures.Model.Part assemblyFullUMainPart = assemblyEntry.GetMainPart() as Tekla.Structures.Model.Part;
-                                Solid assFUol_solid = assemblyFullUMainPart.GetSolid();
-                                ModelObjectEnumerator moe = mdl.GetModelObjectSelector().GetObjectsByBoundingBox(assFUol_solid.MinimumPoint, assFUol_solid.MaximumPoint);
+                                Solid mainPartSolid = assemblyFullUMainPart.GetSolid();
+                                ModelObjectEnumerator moe = mdl.GetModelObjectSelector().GetObjectsByBoundingBox(mainPartSolid.MinimumPoint, mainPartSolid.MaximumPoint);
                                 moe.SelectInstances = false;
 
                                 // suchen des Fundamentblock - Contour
@@ -456,12 +452,12 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                                                     // Contour gefunden
                                                     if (ct_assemblySecondariesID.Contains(fullUSecondary.Identifier.ID) || fullUSecondary.Identifier.ID == assemblyFullUMainPart.Identifier.ID)
                                                     {
-                                                        string partMatModelObjectGetReportProperty = string.Empty;
-                                                        fullUSecondary.GetReportProperty(StringTable.GetString(25014), ref partMatModelObjectGetReportProperty);
+                                                        string partMaterialType = string.Empty;
+                                                        fullUSecondary.GetReportProperty(StringTable.GetString(25014), ref partMaterialType);
                                                         bool include = false;
                                                         if (this.TeklaToolSettings.DrawDimlinesMatSteel)
                                                         {
-                                                            if (partMatModelObjectGetReportProperty == StringTable.GetString(25092) || partMatModelObjectGetReportProperty == StringTable.GetString(25102))
+                                                            if (partMaterialType == StringTable.GetString(25092) || partMaterialType == StringTable.GetString(25102))
                                                             {
                                                                 include = true;
                                                             }
@@ -469,7 +465,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
 
                                                         if (include)
                                                         {
-                                                            ct_assemblySecondaries2.Add(assemblyEntry.Identifier.ID);
+                                                            handledSubAssemblyIds.Add(assemblyEntry.Identifier.ID);
                                                             if (fullUSecondary is Beam)
                                                             {
                                                                 double beamXYModHalf = 0.01;
@@ -502,15 +498,15 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                             }
 
                             // Now add other FUll U - Bars
-                            foreach (Assembly assemblyEntry in regressSecondAssemblies)
+                            foreach (Assembly assemblyEntry in subAssemblies)
                             {
-                                if (!ct_assemblySecondaries2.Contains(assemblyEntry.Identifier.ID))
+                                if (!handledSubAssemblyIds.Contains(assemblyEntry.Identifier.ID))
                                 {
                                     Tekla.Structures.Model.Part assemblyEntryMainPart = assemblyEntry.GetMainPart() as Tekla.Structures.Model.Part;
 
-                                    string assemblyEntryMainPartMatModelObjectGetReportProperty = string.Empty;
-                                    assemblyEntryMainPart.GetReportProperty(StringTable.GetString(25014), ref assemblyEntryMainPartMatModelObjectGetReportProperty);
-                                    if (assemblyEntryMainPartMatModelObjectGetReportProperty == StringTable.GetString(25092) || assemblyEntryMainPartMatModelObjectGetReportProperty == StringTable.GetString(25102))
+                                    string mainPartMaterialType = string.Empty;
+                                    assemblyEntryMainPart.GetReportProperty(StringTable.GetString(25014), ref mainPartMaterialType);
+                                    if (mainPartMaterialType == StringTable.GetString(25092) || mainPartMaterialType == StringTable.GetString(25102))
                                     {
                                         if (!this.TeklaToolSettings.DrawDimlinesMatSteel)
                                         {
@@ -545,7 +541,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                                         }
                                     }
 
-                                    ct_assemblySecondaries2.Add(assemblyEntry.Identifier.ID);
+                                    handledSubAssemblyIds.Add(assemblyEntry.Identifier.ID);
                                 }
                             }
                         }
@@ -558,44 +554,43 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
                 continue;
             }
 
-            Tekla.Structures.Model.ModelObject regressModelObject = mdl.SelectModelObject(viewPart.ModelIdentifier);
-            if (!(regressModelObject is Beam))
+            Tekla.Structures.Model.ModelObject modelObject = mdl.SelectModelObject(viewPart.ModelIdentifier);
+            if (!(modelObject is Beam))
             {
                 continue;
             }
 
-            Beam regressingPartBeam = (Beam)regressModelObject;
-            string reportPropertyValMatLabKey = string.Empty;
-            regressingPartBeam.GetReportProperty(StringTable.GetString(25014), ref reportPropertyValMatLabKey);
-            if (reportPropertyValMatLabKey != StringTable.GetString(24960))
+            Beam beam = (Beam)modelObject;
+            string materialType = string.Empty;
+            beam.GetReportProperty(StringTable.GetString(25014), ref materialType);
+            if (materialType != StringTable.GetString(24960))
             {
                 continue;
             }
 
-            this.k_keepMaterial = DL_Material.CONCRETE;
-            Solid composeRSolid = regressingPartBeam.GetSolid();
+            this.currentMaterial = DL_Material.CONCRETE;
+            Solid beamSolid = beam.GetSolid();
 
-            if (!(composeRSolid.MaximumPoint.Z - this.zTopPlaneOfCastUnitMainPart > -0.01))
+            if (!(beamSolid.MaximumPoint.Z - this.zTopPlaneOfCastUnitMainPart > -0.01))
             {
                 continue;
             }
 
-            Point cellPointTop = new Point((composeRSolid.MinimumPoint.X + composeRSolid.MaximumPoint.X) / 2, (composeRSolid.MinimumPoint.Y + composeRSolid.MaximumPoint.Y) / 2);
-            int indexByPartsName = this.prefixCheckPartName(mdl, regressingPartBeam.Name, regressingPartBeam.Name, topLineMarkingStart, topLineMarkingEnd);
+            Point centerPoint = new Point((beamSolid.MinimumPoint.X + beamSolid.MaximumPoint.X) / 2, (beamSolid.MinimumPoint.Y + beamSolid.MaximumPoint.Y) / 2);
+            int indexByPartsName = this.prefixCheckPartName(mdl, beam.Name, beam.Name, topLineMarkingStart, topLineMarkingEnd);
 
-            Tekla.Structures.Model.Part partModelObject = (Tekla.Structures.Model.Part)regressModelObject;
-            int priorityIndicatorRp = this.PARTSELECTIONGetValueForReportProperty(mdl, partModelObject);
-            switch (priorityIndicatorRp)
+            Tekla.Structures.Model.Part partModelObject = (Tekla.Structures.Model.Part)modelObject;
+            switch (this.GetDimensionType(mdl, partModelObject))
             {
-                case 0:
+                case DL_DimensionType.IGNORE:
                     break;
 
-                case 11:
-                    this.drawingpointer(cellPointTop, cellPointTop, topLineMarkingStart, topLineMarkingEnd, indexByPartsName);
+                case DL_DimensionType.MIDDLE_REF:
+                    this.AddDimensionPoint(centerPoint, centerPoint, topLineMarkingStart, topLineMarkingEnd, indexByPartsName);
                     break;
                 default:
-                    this.drawingpointer(composeRSolid.MinimumPoint, cellPointTop, topLineMarkingStart, topLineMarkingEnd, indexByPartsName);
-                    this.drawingpointer(composeRSolid.MaximumPoint, cellPointTop, topLineMarkingStart, topLineMarkingEnd, indexByPartsName);
+                    this.AddDimensionPoint(beamSolid.MinimumPoint, centerPoint, topLineMarkingStart, topLineMarkingEnd, indexByPartsName);
+                    this.AddDimensionPoint(beamSolid.MaximumPoint, centerPoint, topLineMarkingStart, topLineMarkingEnd, indexByPartsName);
                     break;
             }
         }
@@ -621,7 +616,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
             return;
         }
 
-        string attributesFile = this.GetregisterFileLocationOrPartMarking(mdl, fullUBeam.Name);
+        string attributesFile = this.GetDimensionAttributesFile(mdl, fullUBeam.Name);
         StraightDimensionSet.StraightDimensionSetAttributes attributes;
         if (attributesFile.Length > 0)
         {
@@ -768,7 +763,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
             dimensionDistance = this.TeklaToolSettings.DistanceDimLineSecondary * DrawTools.Core.TeklaComponentHandler.Drawings.View.GetView(ref topView).Scale;
         }
 
-        string attributesFile = this.GetregisterFileLocationOrPartMarking(mdl, assemblymainBeam.Name);
+        string attributesFile = this.GetDimensionAttributesFile(mdl, assemblymainBeam.Name);
         StraightDimensionSet.StraightDimensionSetAttributes attributes;
         if (attributesFile.Length > 0)
         {
@@ -827,30 +822,30 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
         drawingChanged = true;
     }
 
-    private void DistanceByXorY(ref PointList ListOfPoints)
+    private void RemoveDuplicateX(ref PointList ListOfPoints)
     {
-        int drawingItemsCounterMB = ListOfPoints.Count;
-        while (drawingItemsCounterMB > 2)
+        int pointCount = ListOfPoints.Count;
+        while (pointCount > 2)
         {
             double minCompare = 0.0001;
-            double boundCounterMissRate = 0;
-            int indexByMbKeyOfList = 0;
-            for (indexByMbKeyOfList = 0; indexByMbKeyOfList < ListOfPoints.Count; indexByMbKeyOfList++)
+            double previousX = 0;
+            int index = 0;
+            for (index = 0; index < ListOfPoints.Count; index++)
             {
-                if (indexByMbKeyOfList == 0)
+                if (index == 0)
                 {
-                    boundCounterMissRate = ListOfPoints[indexByMbKeyOfList].X;
+                    previousX = ListOfPoints[index].X;
                     continue;
                 }
 
-                if (Math.Abs(boundCounterMissRate - ListOfPoints[indexByMbKeyOfList].X) < minCompare)
+                if (Math.Abs(previousX - ListOfPoints[index].X) < minCompare)
                 {
-                    ListOfPoints.RemoveAt(indexByMbKeyOfList);
-                    indexByMbKeyOfList--;
+                    ListOfPoints.RemoveAt(index);
+                    index--;
                     continue;
                 }
 
-                boundCounterMissRate = ListOfPoints[indexByMbKeyOfList].X;
+                previousX = ListOfPoints[index].X;
             }
 
             break;
@@ -988,13 +983,13 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
         }
     }
 
-    private int PARTSELECTIONGetValueForReportProperty(Model mdl, Tekla.Structures.Model.Part fd)
+    private DL_DimensionType GetDimensionType(Model mdl, Tekla.Structures.Model.Part part)
     {
         foreach (string partName in this.TeklaToolSettings.lstDimIgnore)
         {
-            if (IsPartSameByCriteria(mdl, fd, partName, this.TeklaToolSettings.UseSelectionfilterInsteadOfName))
+            if (IsPartSameByCriteria(mdl, part, partName, this.TeklaToolSettings.UseSelectionfilterInsteadOfName))
             {
-                return 0;
+                return DL_DimensionType.IGNORE;
             }
             else
             {
@@ -1004,9 +999,9 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
 
         foreach (string partName in this.TeklaToolSettings.lstDimMiddleRef)
         {
-            if (IsPartSameByCriteria(mdl, fd, partName, this.TeklaToolSettings.UseSelectionfilterInsteadOfName))
+            if (IsPartSameByCriteria(mdl, part, partName, this.TeklaToolSettings.UseSelectionfilterInsteadOfName))
             {
-                return 11;
+                return DL_DimensionType.MIDDLE_REF;
             }
             else
             {
@@ -1014,10 +1009,10 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
             }
         }
 
-        return 2;
+        return DL_DimensionType.TWO_REF;
     }
 
-    private int prefixCheckPartName(Model mdl, string partsName, string partMaterialOrMainName, Point cmpMainRight, Point cmpMainRightMax)
+    private int prefixCheckPartName(Model mdl, string partsName, string partMaterialOrMainName, Point lineStart, Point lineEnd)
     {
         bool foundBefore = false;
         int indexByPartsName = -1;
@@ -1025,21 +1020,21 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
         if (partMaterialOrMainName != NAME_TOTAL)
         {
             bool prefixFound = false;
-            foreach (NamedCount sortListSlmlPFO in this.dependingpartnamesmaterial2Dimlines)
+            foreach (NamedCount prefixGroup in this.prefixGroups)
             {
-                foreach (string prefix in sortListSlmlPFO.Label.Split(new char[] { ';' }))
+                foreach (string prefix in prefixGroup.Label.Split(new char[] { ';' }))
                 {
                     if (partMaterialOrMainName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     {
                         prefixFound = true;
-                        groupName = sortListSlmlPFO.Label;
-                        if (sortListSlmlPFO.Count == -1)
+                        groupName = prefixGroup.Label;
+                        if (prefixGroup.Material == -1)
                         {
-                            sortListSlmlPFO.Count = (int)this.k_keepMaterial;
+                            prefixGroup.Material = (int)this.currentMaterial;
                             break;
                         }
 
-                        this.k_keepMaterial = (DL_Material)sortListSlmlPFO.Count;
+                        this.currentMaterial = (DL_Material)prefixGroup.Material;
 
                         break;
                     }
@@ -1052,12 +1047,12 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
             }
         }
 
-        foreach (DimensionLineLayout secondDimList in this.primaryPartsDimList)
+        foreach (DimensionLineLayout dimLine in this.primaryPartsDimList)
         {
-            if (secondDimList.Label == groupName)
+            if (dimLine.Label == groupName)
             {
                 foundBefore = true;
-                indexByPartsName = this.primaryPartsDimList.IndexOf(secondDimList);
+                indexByPartsName = this.primaryPartsDimList.IndexOf(dimLine);
                 break;
             }
         }
@@ -1069,10 +1064,10 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
 
         DimensionLineLayout primaryDimLineEntryList = new DimensionLineLayout(this.materialRegister);
         primaryDimLineEntryList.Label = groupName;
-        primaryDimLineEntryList.Description = this.GetregisterFileLocationOrPartMarking(mdl, partsName);
+        primaryDimLineEntryList.Description = this.GetDimensionAttributesFile(mdl, partsName);
 
-        primaryDimLineEntryList.RegisterTextPoint(cmpMainRight, this.k_keepMaterial, false, false);
-        primaryDimLineEntryList.RegisterTextPoint(cmpMainRightMax, this.k_keepMaterial, false, false);
+        primaryDimLineEntryList.RegisterTextPoint(lineStart, this.currentMaterial, false, false);
+        primaryDimLineEntryList.RegisterTextPoint(lineEnd, this.currentMaterial, false, false);
 
         return this.primaryPartsDimList.Add(primaryDimLineEntryList);
     }
@@ -1080,7 +1075,7 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
     /// <summary>
     /// Liefert die Bemaßungseinstellungsdatei für den Bauteilnamen oder einen leeren Text.
     /// </summary>
-    private string GetregisterFileLocationOrPartMarking(Model mdl, string partName)
+    private string GetDimensionAttributesFile(Model mdl, string partName)
     {
         foreach (string dimLineSetting in this.TeklaToolSettings.lstDimLineSettings)
         {
@@ -1107,15 +1102,15 @@ internal sealed class TopViewDimensioner : DrawingDefinerBase
     /// </summary>
     /// <param name="m">Bemaßungspunkt</param>
     /// <param name="n">Mittelpunkt des Bauteils</param>
-    private void drawingpointer(Point m, Point n, Point distanceMarkingStart, Point distanceMarkingEnd, int indexByPartsName)
+    private void AddDimensionPoint(Point m, Point n, Point distanceMarkingStart, Point distanceMarkingEnd, int indexByPartsName)
     {
-        DimensionLineLayout secondDimList = (DimensionLineLayout)this.primaryPartsDimList[indexByPartsName];
+        DimensionLineLayout dimLine = (DimensionLineLayout)this.primaryPartsDimList[indexByPartsName];
 
         if (Math.Abs(m.X - distanceMarkingStart.X) > this.TeklaToolSettings.NoDimLineIfDistanceSmallerThan)
         {
             if (Math.Abs(m.X - distanceMarkingEnd.X) > this.TeklaToolSettings.NoDimLineIfDistanceSmallerThan)
             {
-                secondDimList.RegisterTextPoint(m, this.k_keepMaterial, true, true);
+                dimLine.RegisterTextPoint(m, this.currentMaterial, true, true);
             }
         }
     }
