@@ -91,29 +91,29 @@ namespace DrawTools
             Settings.Write("SymbolSize", symbolSize);
             Settings.Write("ScanDepth", scanDepth);
 
-            string timeKey = "";
+            string key = "";
             for (int i = 0; i < numDimRefs; i++)
             {
                 if (lstEmbedName.Count > i)
                 {
-                    timeKey = embedNameStr + i.ToString(StringTable.GetString(26057));
-                    Settings.Write(timeKey, lstEmbedName[i]);
+                    key = embedNameStr + i.ToString(StringTable.GetString(26057));
+                    Settings.Write(key, lstEmbedName[i]);
                 }
             }
             for (int i = 0; i < numDimRefs; i++)
             {
                 if (lstSymbolCastSide.Count > i)
                 {
-                    timeKey = symbolCastSideStr + i.ToString(StringTable.GetString(26057));
-                    Settings.Write(timeKey, lstSymbolCastSide[i]);
+                    key = symbolCastSideStr + i.ToString(StringTable.GetString(26057));
+                    Settings.Write(key, lstSymbolCastSide[i]);
                 }
             }
             for (int i = 0; i < numDimRefs; i++)
             {
                 if (lstSymbolMoldSide.Count > i)
                 {
-                    timeKey = symbolMoldSideStr + i.ToString(StringTable.GetString(26057));
-                    Settings.Write(timeKey, lstSymbolMoldSide[i]);
+                    key = symbolMoldSideStr + i.ToString(StringTable.GetString(26057));
+                    Settings.Write(key, lstSymbolMoldSide[i]);
                 }
             }
 

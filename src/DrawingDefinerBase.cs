@@ -125,9 +125,7 @@ namespace DrawTools
             if (axis == null)
                 return;
 
-            string _axis = axis.ToLower();
-
-            switch (_axis)
+            switch (axis.ToLower())
             {
                 case "x":
                     point = new Point(0, point.Y, point.Z);
@@ -531,14 +529,14 @@ namespace DrawTools
             String defaultValue = "X";
             Input.Def(ref axe, defaultValue);
 
-            int dir2 = 1;
+            int direction = 1;
             if (String.Compare(axe, "X", true) == 0)
-                dir2 = 1;
+                direction = 1;
             else if (String.Compare(axe, "Y", true) == 0)
-                dir2 = 2;
+                direction = 2;
             else if (String.Compare(axe, "Z", true) == 0)
-                dir2 = 3;
-            else dir2 = 1; // default to x-direction
+                direction = 3;
+            else direction = 1; // default to x-direction
 
             Solid mainPartBeamSolid = mainBeam.GetSolid();
             CoordinateSystem mainPartBeamSolidCoord = mainBeam.GetCoordinateSystem();
@@ -549,13 +547,13 @@ namespace DrawTools
             Point originP;
             Point xP;
             Point yP;
-            if (dir2 == 1)
+            if (direction == 1)
             {
                 originP = mainPartBeamSolidCoord.Origin;
                 xP = new Point(mainPartBeamSolidCoord.Origin.X + 100, mainPartBeamSolidCoord.Origin.Y, mainPartBeamSolidCoord.Origin.Z);
                 yP = new Point(mainPartBeamSolidCoord.Origin.X, mainPartBeamSolidCoord.Origin.Y + 100, mainPartBeamSolidCoord.Origin.Z);
             }
-            else if (dir2 == 2)
+            else if (direction == 2)
             {
                 originP = mainPartBeamSolidCoord.Origin;
                 xP = new Point(mainPartBeamSolidCoord.Origin.X + 100, mainPartBeamSolidCoord.Origin.Y, mainPartBeamSolidCoord.Origin.Z);
@@ -563,10 +561,10 @@ namespace DrawTools
             }
             else
             {
-                Point mPart = mainPartBeamSolidCoord.Origin + (Point)(mainPartBeamSolidCoord.AxisX.GetNormal() * (0.5 * Distance.PointToPoint(mainBeam.StartPoint, mainBeam.EndPoint)));
-                originP = mPart;
-                xP = new Point(mPart.X, mPart.Y, mPart.Z + 100);
-                yP = new Point(mPart.X, mPart.Y + 100, mPart.Z);
+                Point midPoint = mainPartBeamSolidCoord.Origin + (Point)(mainPartBeamSolidCoord.AxisX.GetNormal() * (0.5 * Distance.PointToPoint(mainBeam.StartPoint, mainBeam.EndPoint)));
+                originP = midPoint;
+                xP = new Point(midPoint.X, midPoint.Y, midPoint.Z + 100);
+                yP = new Point(midPoint.X, midPoint.Y + 100, midPoint.Z);
             }
 
             solidIntersectPointList = Intersect.IntersectAllFaces(mainPartBeamSolid, originP, xP, yP);
@@ -675,9 +673,7 @@ namespace DrawTools
         {
             bool answer = false;
 
-            Part testPart = part;
-
-            if (testPart != null)
+            if (part != null)
             {
                 if (useSelectionFilter)
                 {

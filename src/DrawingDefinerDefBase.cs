@@ -248,8 +248,7 @@ namespace DrawTools
 
         static public String GetSettingName(String moduleName)
         {
-            int length = moduleName.Length;
-            if (length > 0)
+            if (moduleName.Length > 0)
             {
                 if(moduleName.Equals(StringTable.GetString(27320)))
                     return CreateSymbolsDefs.GetInstance().Settings.FileName;

@@ -188,10 +188,10 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 		Assembly previous = assembly;
 		while(previous != null)
 		{
-			Assembly _next = assembly.GetAssembly();
-			if(_next != null)
+			Assembly parent = assembly.GetAssembly();
+			if(parent != null)
 			{
-				return GetMainParentAssembly(_next);
+				return GetMainParentAssembly(parent);
 			}
 			else
 				break;
@@ -371,16 +371,16 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 				if(vbm == null)
 					continue;
 				ArrayList Ips = new ArrayList();
-				int currentIs = visible.embedIndex;
+				int embedIndex = visible.embedIndex;
 				
 				List<IntersectionLine> listIl = new List<IntersectionLine>();
 				// Part vbb
 				Beam vbb = vbm as Beam;
 				if(vbb != null)
 				{
-					Point base5mmMin = new Point( vbb.StartPoint + ( 5000 * new Vector( vbb.StartPoint - vbb.EndPoint ) ) );
-					Point base5mmMax = new Point( vbb.EndPoint + ( 5000 * new Vector( vbb.EndPoint - vbb.StartPoint ) ) );
-					Ips = existBeamSolid.Intersect(base5mmMin, base5mmMax);
+					Point extendedStart = new Point( vbb.StartPoint + ( 5000 * new Vector( vbb.StartPoint - vbb.EndPoint ) ) );
+					Point extendedEnd = new Point( vbb.EndPoint + ( 5000 * new Vector( vbb.EndPoint - vbb.StartPoint ) ) );
+					Ips = existBeamSolid.Intersect(extendedStart, extendedEnd);
 					Vector vbbV = new Vector( vbb.EndPoint - vbb.StartPoint );
 					if(Ips.Count > 0)
 					{
@@ -450,11 +450,11 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 					{
 						Point Pmin = new Point( ls.Point1 + ( 5000 * new Vector( ls.Point1 - ls.Point2 ) ) );
 						Point Pmax = new Point( ls.Point2 + ( 5000 * new Vector( ls.Point2 - ls.Point1 ) ) );
-						ArrayList iDs = existBeamSolid.Intersect(Pmin, Pmax);
+						ArrayList intersectPoints = existBeamSolid.Intersect(Pmin, Pmax);
 						Vector vbbV = new Vector( ls.Point2 - ls.Point1 );
-						if(iDs.Count <= 0)
+						if(intersectPoints.Count <= 0)
 							continue;
-						IntersectionLine il = new IntersectionLine(vbbV, iDs);
+						IntersectionLine il = new IntersectionLine(vbbV, intersectPoints);
 						listIl.Add(il);
 					}
 				}
@@ -515,7 +515,7 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 							{
 								if(IsPointInBox(ip, targetView.RestrictionBox))
 								{
-									mbresult = mbresult | PushHoleFromSIF( targetView, ip, true, currentIs);
+									mbresult = mbresult | PushHoleFromSIF( targetView, ip, true, embedIndex);
 									
 								}
 							}
@@ -523,7 +523,7 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 							{
 								if(IsPointInBox(ip, targetView.RestrictionBox))
 								{
-									mbresult = mbresult | PushHoleFromSIF( targetView, ip, false, currentIs);
+									mbresult = mbresult | PushHoleFromSIF( targetView, ip, false, embedIndex);
 								}
 							}
 						}
@@ -590,40 +590,40 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 			int pushWallPos = -1;
 			mbm.GetUserProperty( StringTable.GetString(25705), ref pushWallPos );
 			CD_SideTypes sidePosition = CD_SideTypes.NONE;
-			string cutMarkType = string.Empty;
+			string scanAxis = string.Empty;
 			switch (pushWallPos)
 			{
 				case 0:
-					cutMarkType = StringTable.GetString(25723);
+					scanAxis = StringTable.GetString(25723);
 					sidePosition = CD_SideTypes.TOP;
 					break;
 				case 1:
-					cutMarkType = StringTable.GetString(25720);
+					scanAxis = StringTable.GetString(25720);
 					sidePosition = CD_SideTypes.BACK;
 					break;
 				case 2:
-					cutMarkType = StringTable.GetString(25723);
+					scanAxis = StringTable.GetString(25723);
 					sidePosition = CD_SideTypes.BOTTOM;
 					break;
 				case 3:
-					cutMarkType = StringTable.GetString(25723);
+					scanAxis = StringTable.GetString(25723);
 					sidePosition = CD_SideTypes.START;
 					break;
 				case 4:
-					cutMarkType = StringTable.GetString(25723);
+					scanAxis = StringTable.GetString(25723);
 					sidePosition = CD_SideTypes.END;
 					break;
 				case 5:
-					cutMarkType = StringTable.GetString(25720);
+					scanAxis = StringTable.GetString(25720);
 					sidePosition = CD_SideTypes.FRONT;
 					break;
 				default:
-					cutMarkType = StringTable.GetString(25723);
+					scanAxis = StringTable.GetString(25723);
 					sidePosition = CD_SideTypes.TOP;
 					break;
 			}
 			List<Point> cPointCache = new List<Point>();
-			GetSolidContourScan(model, mbm, ref cPointCache, cutMarkType );
+			GetSolidContourScan(model, mbm, ref cPointCache, scanAxis );
 			List<LineSegment> tpc = new List<LineSegment>();
 			GetLinesFromContourPoints(cPointCache);
 			#endregion
@@ -712,8 +712,8 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 			if (projectp != null)
 			{
 				Vector lineDir = new Vector(projectp - p);
-				lineDir.Normalize(0.26);
-				Point baseP = p + (0.26 * lineDir);
+				lineDir.Normalize(symbolScaleOff);
+				Point baseP = p + (symbolScaleOff * lineDir);
 				if (bm.GetSolid().Intersect(baseP, projectp).Count > 0)
 				{
 					PointIn = true;
@@ -776,19 +776,19 @@ internal sealed class SymbolPlacer : DrawingDefinerBase
 				}
 				string[] smbSplit = smbType.Split(new char[] { '@' });
 				int num = System.Convert.ToInt32(smbSplit[1]);
-				drawing.Symbol weldingSymbol = new drawing.Symbol(targetView,
+				drawing.Symbol symbol = new drawing.Symbol(targetView,
 				                                  point,
 				                                  new drawing.SymbolInfo
 				                                  (
 					                               	smbSplit[0],
 					                               	num
 				                               ));
-				weldingSymbol.Attributes.Height = param.SymbolSize;
-				weldingSymbol.Attributes.PreferredPlacing = drawing.PreferredSymbolPlacingTypes.PointPlacingType();
-				weldingSymbol.Attributes.Angle = 0;
-				if( weldingSymbol.Insert() )
+				symbol.Attributes.Height = param.SymbolSize;
+				symbol.Attributes.PreferredPlacing = drawing.PreferredSymbolPlacingTypes.PointPlacingType();
+				symbol.Attributes.Angle = 0;
+				if( symbol.Insert() )
 				{
-					weldingSymbol.SetUserProperty( udaProgramName, udaProgramNameValue );
+					symbol.SetUserProperty( udaProgramName, udaProgramNameValue );
 					output = true;
 				}
 			}
