@@ -107,21 +107,20 @@ internal class DimensionDrawer
 
     public void ComputeLabelMargin()
     {
-        double num = this.radius;
-        double num2 = 0.0;
-        if (num < num2)
+        double absRadius = this.radius;
+        if (absRadius < 0.0)
         {
-            num *= -1.0;
+            absRadius *= -1.0;
         }
-        double num3 = this.endAngle - this.startAngle;
-        int num4 = this.arcDivisor;
+        double arcAngle = this.endAngle - this.startAngle;
+        int segmentCount = this.arcDivisor;
         if (this.Part is PolyBeam)
         {
-            num4 = 300;
+            segmentCount = 300;
         }
-        double num5 = Math.Cos(num3 / (double)num4 / 2.0) * num;
-        double num6 = Math.Abs(num) - Math.Abs(num5);
-        this.labelMargin = num6 + 0.26;
+        double chordDistance = Math.Cos(arcAngle / (double)segmentCount / 2.0) * absRadius;
+        double sagitta = Math.Abs(absRadius) - Math.Abs(chordDistance);
+        this.labelMargin = sagitta + 0.26;
     }
 
     private void ComputeArcGeometry(Model model, Part part)
@@ -193,7 +192,7 @@ internal class DimensionDrawer
             {
                 Point point4;
                 Point point5;
-                bool bool_ = this.IsHeightAlongZ(model);
+                bool heightAlongZ = this.IsHeightAlongZ(model);
                 double num3 = 0.0;
                 this.Part.GetReportProperty(StringTable.GetString(16628), ref num3);
                 SetPlane setPlane3 = new SetPlane(model);
@@ -252,7 +251,7 @@ internal class DimensionDrawer
                 {
                     num5 *= -1.0;
                 }
-                if (bool_)
+                if (heightAlongZ)
                 {
                     this.arcCenter = new Point(num4, 0.0, num5);
                 }
@@ -276,7 +275,7 @@ internal class DimensionDrawer
         {
             if (!(point == null))
             {
-                double num = double.MaxValue;
+                double minDistance = double.MaxValue;
                 FaceEnumerator faceEnumerator = solid.GetFaceEnumerator();
                 while (faceEnumerator.MoveNext())
                 {
@@ -295,10 +294,10 @@ internal class DimensionDrawer
                                     Point current3 = vertexEnumerator.Current;
                                     if (current3 != null)
                                     {
-                                        double num2 = Distance.PointToPoint(current3, point);
-                                        if (num2 < num)
+                                        double distance = Distance.PointToPoint(current3, point);
+                                        if (distance < minDistance)
                                         {
-                                            num = num2;
+                                            minDistance = distance;
                                             result = current3;
                                         }
                                     }
@@ -356,7 +355,7 @@ internal class DimensionDrawer
     {
         Point pt = null;
         Point pt2 = null;
-        bool flag = false;
+        bool hitFound = false;
         ArrayList arrayList = new ArrayList();
         this.ComputeLabelMargin();
         double num2;
@@ -388,10 +387,10 @@ internal class DimensionDrawer
             arrayList = this.partSolid.Intersect(lineSegment);
             if (arrayList.Count > 0)
             {
-                if (!flag)
+                if (!hitFound)
                 {
                     pt = (Point)arrayList[0];
-                    flag = true;
+                    hitFound = true;
                     pt2 = (Point)arrayList[0];
                 }
                 else
@@ -453,8 +452,8 @@ internal class DimensionDrawer
                 Point arcPoint = null;
                 Point arcPoint2 = null;
                 Point arcPoint3 = null;
-                double num8 = System.Math.Abs(this.endAngle - this.startAngle) / 4.0;
-                double angle = this.startAngle + num8;
+                double quarterAngle = System.Math.Abs(this.endAngle - this.startAngle) / 4.0;
+                double angle = this.startAngle + quarterAngle;
                 double num5 = num2 * System.Math.Cos(angle);
                 double num6 = num2 * System.Math.Sin(angle);
                 arcPoint = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
@@ -462,7 +461,7 @@ internal class DimensionDrawer
                 {
                     arcPoint
                 });
-                angle = this.startAngle + num8 * 2.0;
+                angle = this.startAngle + quarterAngle * 2.0;
                 num5 = num2 * System.Math.Cos(angle);
                 num6 = num2 * System.Math.Sin(angle);
                 arcPoint2 = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
@@ -470,7 +469,7 @@ internal class DimensionDrawer
                 {
                     arcPoint2
                 });
-                angle = this.startAngle + num8 * 3.0;
+                angle = this.startAngle + quarterAngle * 3.0;
                 num5 = num2 * System.Math.Cos(angle);
                 num6 = num2 * System.Math.Sin(angle);
                 arcPoint3 = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
@@ -506,7 +505,7 @@ internal class DimensionDrawer
             {
                 if (this.chordMidPoint != null)
                 {
-                    Point displayCoordinateSystem = view.DisplayCoordinateSystem.Origin;
+                    Point displayOrigin = view.DisplayCoordinateSystem.Origin;
                     SetPlane setPlane = new SetPlane(model);
                     setPlane.AddPoints(new Point[]
                     {
@@ -526,7 +525,7 @@ internal class DimensionDrawer
                     });
                     setPlane.AddPoints(new Point[]
                     {
-                        displayCoordinateSystem
+                        displayOrigin
                     });
                     setPlane.Begin(view.ViewCoordinateSystem.Origin, view.ViewCoordinateSystem.AxisX, view.ViewCoordinateSystem.AxisY);
                     SetPlane setPlane2 = new SetPlane(model);
@@ -548,27 +547,27 @@ internal class DimensionDrawer
                     });
                     setPlane2.AddPoints(new Point[]
                     {
-                        displayCoordinateSystem
+                        displayOrigin
                     });
                     setPlane2.Begin(this.arcCenter, new Vector(this.chordMidPoint - this.arcCenter), new Vector(this.endPoint - this.arcCenter));
                     Solid solid = part.GetSolid();
-                    double num = System.Math.Min(System.Math.Abs(displayCoordinateSystem.Z - solid.MinimumPoint.Z), System.Math.Abs(displayCoordinateSystem.Z - solid.MaximumPoint.Z));
-                    num += 0.26;
-                    if (solid.MinimumPoint.Z < displayCoordinateSystem.Z && solid.MaximumPoint.Z < displayCoordinateSystem.Z)
+                    double zOffset = System.Math.Min(System.Math.Abs(displayOrigin.Z - solid.MinimumPoint.Z), System.Math.Abs(displayOrigin.Z - solid.MaximumPoint.Z));
+                    zOffset += 0.26;
+                    if (solid.MinimumPoint.Z < displayOrigin.Z && solid.MaximumPoint.Z < displayOrigin.Z)
                     {
-                        displayCoordinateSystem.Z -= num;
+                        displayOrigin.Z -= zOffset;
                     }
                     else
                     {
-                        if (solid.MinimumPoint.Z > displayCoordinateSystem.Z && solid.MaximumPoint.Z > displayCoordinateSystem.Z)
+                        if (solid.MinimumPoint.Z > displayOrigin.Z && solid.MaximumPoint.Z > displayOrigin.Z)
                         {
-                            displayCoordinateSystem.Z += num;
+                            displayOrigin.Z += zOffset;
                         }
                     }
-                    this.arcCenter.Z = displayCoordinateSystem.Z;
-                    this.chordMidPoint.Z = displayCoordinateSystem.Z;
-                    this.startPoint.Z = displayCoordinateSystem.Z;
-                    this.endPoint.Z = displayCoordinateSystem.Z;
+                    this.arcCenter.Z = displayOrigin.Z;
+                    this.chordMidPoint.Z = displayOrigin.Z;
+                    this.startPoint.Z = displayOrigin.Z;
+                    this.endPoint.Z = displayOrigin.Z;
                     SetPlane setPlane3 = new SetPlane(model);
                     setPlane3.AddPoints(new Point[]
                     {
@@ -588,9 +587,9 @@ internal class DimensionDrawer
                     });
                     setPlane3.AddPoints(new Point[]
                     {
-                        displayCoordinateSystem
+                        displayOrigin
                     });
-                    setPlane3.Begin(new Point(this.arcCenter.X, this.arcCenter.Y, displayCoordinateSystem.Z), new Vector(this.chordMidPoint - this.arcCenter), new Vector(this.endPoint - this.arcCenter));
+                    setPlane3.Begin(new Point(this.arcCenter.X, this.arcCenter.Y, displayOrigin.Z), new Vector(this.chordMidPoint - this.arcCenter), new Vector(this.endPoint - this.arcCenter));
                     Vector vector = new Vector(new Point(this.endPoint - this.startPoint));
                     Vector v2 = new Vector(new Point(this.arcCenter - this.startPoint));
                     SetPlane setPlane4 = new SetPlane(model);
@@ -647,10 +646,10 @@ internal class DimensionDrawer
                     this.endAngleOffset = System.Math.Atan(num4 / num5);
                     this.endAngle = Constants.DEG_TO_RAD * 90.0 + this.endAngleOffset;
                     this.angleStep = this.angleStepDegrees * Constants.DEG_TO_RAD;
-                    double d2 = this.startAngle + (this.endAngle - this.startAngle) / 2.0;
+                    double midAngle = this.startAngle + (this.endAngle - this.startAngle) / 2.0;
                     double value = System.Math.Max(this.height, this.width) + 100.0;
-                    double num6 = (System.Math.Abs(this.radius) + value) * System.Math.Cos(d2);
-                    double num7 = (System.Math.Abs(this.radius) + value) * System.Math.Sin(d2);
+                    double num6 = (System.Math.Abs(this.radius) + value) * System.Math.Cos(midAngle);
+                    double num7 = (System.Math.Abs(this.radius) + value) * System.Math.Sin(midAngle);
                     Point point = new Point(this.arcCenter.X - num6, this.arcCenter.Y + num7, 0.0);
                     Point point2 = new Point(this.arcCenter.X - num6, this.arcCenter.Y + num7, 100.0);
                     SetPlane setPlane6 = new SetPlane(model);
@@ -669,29 +668,29 @@ internal class DimensionDrawer
                     setPlane6.Begin(this.arcCenter, new Vector(point - this.arcCenter), new Vector(point2 - this.arcCenter));
                     ArrayList arrayList = pelnovel.Intersect.IntersectAllFaces(this.partSolid, this.arcCenter, point, point2);
                     setPlane6.End();
-                    double num8 = double.MaxValue;
-                    double num9 = double.MinValue;
+                    double minX = double.MaxValue;
+                    double maxX = double.MinValue;
                     if (arrayList.Count > 0)
                     {
                         foreach (Point item in (arrayList[0] as ArrayList))
                         {
                             if (item != null)
                             {
-                                if (item.X < num8)
+                                if (item.X < minX)
                                 {
-                                    num8 = item.X;
+                                    minX = item.X;
                                 }
-                                if (item.X > num9)
+                                if (item.X > maxX)
                                 {
-                                    num9 = item.X;
+                                    maxX = item.X;
                                 }
                             }
                         }
                     }
-                    double num11 = num9 >= num8 ? System.Math.Abs(num9 - num8) : 0.0;
+                    double thickness = maxX >= minX ? System.Math.Abs(maxX - minX) : 0.0;
                     if (innerDiameter > 0 || bothDiameters > 0)
                     {
-                        this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.INNER, num11, ref setPlane5);
+                        this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.INNER, thickness, ref setPlane5);
                         if (this.InnerEndPoints.Count == 0 || this.InnerArcPoints.Count == 0)
                         {
                             DrawTools.Core.Logger.GetInstance().AddWarning(StringTable.GetString(16637), DrawTools.Core.LogItemInformationType.NOTHING);
@@ -737,7 +736,7 @@ internal class DimensionDrawer
                     }
                     if (outerDiameter > 0 || bothDiameters > 0)
                     {
-                        this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.OUTER, num11, ref setPlane5);
+                        this.CollectDimensionPoints(DrawTools.CDG_DimensionLineSide.OUTER, thickness, ref setPlane5);
                         if (this.OuterEndPoints.Count == 0 || this.OuterArcPoints.Count == 0)
                         {
                             DrawTools.Core.Logger.GetInstance().AddWarning(StringTable.GetString(16423), DrawTools.Core.LogItemInformationType.NOTHING);

@@ -168,7 +168,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
     private void PairMarksWithParts()
     {
         // get mark Tekla points
-        List<int> MarksWithPairLines = new List<int>();
+        List<int> pairedPartIndices = new List<int>();
         foreach (Tekla.Structures.Drawing.Mark mark in this.marks)
         {
             bool paired = false;
@@ -180,7 +180,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
 
             for (int iPart = 0; iPart < this.drawingParts.Count; iPart++)
             {
-                if (MarksWithPairLines.Contains(iPart)) continue;
+                if (pairedPartIndices.Contains(iPart)) continue;
 
                 DrawTools.Core.MarkDrawingPart markPrt = this.drawingParts[iPart];
 
@@ -219,7 +219,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
             }
             if (iMarkPart == -1) continue;
             this.drawingParts[iMarkPart].mark = mark;
-            MarksWithPairLines.Add(iMarkPart);
+            pairedPartIndices.Add(iMarkPart);
         }
     }
 
@@ -388,17 +388,17 @@ internal sealed class MarkPlacer : DrawingDefinerBase
         return color;
     }
 
-    private bool InsertAssemblyMark(Tekla.Structures.Model.Model model, Tekla.Structures.Drawing.View view, DrawTools.Core.MarkDrawingPart mark, Tekla.Structures.Geometry3d.Point pip,
+    private bool InsertAssemblyMark(Tekla.Structures.Model.Model model, Tekla.Structures.Drawing.View view, DrawTools.Core.MarkDrawingPart part, Tekla.Structures.Geometry3d.Point pip,
         Tekla.Structures.Geometry3d.Point p2,
         Tekla.Structures.Geometry3d.Point p3)
     {
         bool hand = false;
-        if (mark == null) return hand;
-        if (mark.mark == null) return hand;
-        if (mark.drawingObject == null) return hand;
+        if (part == null) return hand;
+        if (part.mark == null) return hand;
+        if (part.drawingObject == null) return hand;
 
-        Tekla.Structures.Drawing.Mark newMark = new Tekla.Structures.Drawing.Mark(mark.drawingObject);
-        newMark.Attributes = mark.mark.Attributes;
+        Tekla.Structures.Drawing.Mark newMark = new Tekla.Structures.Drawing.Mark(part.drawingObject);
+        newMark.Attributes = part.mark.Attributes;
 
         newMark.InsertionPoint = p3;
         newMark.Placing = new Tekla.Structures.Drawing.AlongLinePlacing(pip, p2);
@@ -418,7 +418,7 @@ internal sealed class MarkPlacer : DrawingDefinerBase
 
         if (hand && MarkSettings.DeleteMarks)
         {
-            hand |= mark.mark.Delete();
+            hand |= part.mark.Delete();
         }
         return hand;
     }
