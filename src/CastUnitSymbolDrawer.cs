@@ -188,8 +188,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
     Point origin = new Point();
     Point hlpX = new Point(100, 0, 0);
     Point hlpY = new Point(0, 100, 0);
-    ArrayList intArray = Intersect.IntersectAllFaces(solid, origin, hlpX, hlpY);
-    ArrayList faceList = intArray;
+    ArrayList faceList = Intersect.IntersectAllFaces(solid, origin, hlpX, hlpY);
     if (faceList != null && faceList.Count > 0)
     {
       ArrayList arr = (faceList[0]) as ArrayList;
@@ -303,11 +302,11 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
     List<Point> contourPoints = DrawTools.Core.Intersection.ConsolidatedIntersectionAllFaces(mainpartsolid, solidOrigin, hlpX, hlpY).ToList();
     List<LineSegment> cLines = GetLinesFromContourPoints(contourPoints);
     AABB aabb = GetAABBFromContourPoints(contourPoints);
-    double xLength = Distance.PointToPoint(aabb.MaxPoint, aabb.MinPoint);
-    Point startPtOfLine = aabb.MinPoint + (new Vector(aabb.MaxPoint - aabb.MinPoint).GetNormal() * xLength * 0.5);
+    double diagonalLength = Distance.PointToPoint(aabb.MaxPoint, aabb.MinPoint);
+    Point contourCenter = aabb.MinPoint + (new Vector(aabb.MaxPoint - aabb.MinPoint).GetNormal() * diagonalLength * 0.5);
 
-    List<Point> castSideIntersectingLines = new List<Point>();
-    List<Point> moldSideIntersectingLines = new List<Point>();
+    List<Point> castSideIntersectionPoints = new List<Point>();
+    List<Point> moldSideIntersectionPoints = new List<Point>();
     List<Point> moldSideNotIntersectingContourPart = new List<Point>();
 
     // Determine contour for casting and cast-mold 
@@ -328,8 +327,8 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
       {
         foreach (Point ptIntCast in intPtsCastSide)
         {
-          if (!castSideIntersectingLines.Contains(ptIntCast))
-            castSideIntersectingLines.Add(ptIntCast);
+          if (!castSideIntersectionPoints.Contains(ptIntCast))
+            castSideIntersectionPoints.Add(ptIntCast);
         }
         hasIntersectionCastSide = true;
         hasCastsideIntersection |= pointSet;
@@ -338,8 +337,8 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
       {
         foreach (Point ptIntMold in intPtsMoldSide)
         {
-          if (!moldSideIntersectingLines.Contains(ptIntMold))
-            moldSideIntersectingLines.Add(ptIntMold);
+          if (!moldSideIntersectionPoints.Contains(ptIntMold))
+            moldSideIntersectionPoints.Add(ptIntMold);
         }
         hasIntersectionMoldSide = true;
         hasMoldsideIntersection |= pointSet;
@@ -359,7 +358,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
 
     double intMaxDistCastSide = double.MinValue;
     double intMaxDistMoldSide = double.MinValue;
-    foreach (Point pt in castSideIntersectingLines)
+    foreach (Point pt in castSideIntersectionPoints)
     {
       double dist = Distance.PointToPoint(origin, pt);
       if (dist > intMaxDistCastSide)
@@ -368,7 +367,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
         intMaxDistCastSide = dist;
       }
     }
-    foreach (Point pt in moldSideIntersectingLines)
+    foreach (Point pt in moldSideIntersectionPoints)
     {
       double dist = Distance.PointToPoint(origin, pt);
       if (dist > intMaxDistMoldSide)
@@ -413,36 +412,36 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
     #endregion
 
     Vector rotation;
-    Vector x_axis;
     Vector y_axis;
+    Vector x_axis;
     double angleToGiven = 0;
-    double angleToX = 0;
     double angleToY = 0;
+    double angleToX = 0;
 
     Trim(ref castSidePoint);
     Trim(ref moldSidePoint);
 
     rotation = new Vector(new Point((castSidePoint ?? origin) - (moldSidePoint ?? origin)));
-    x_axis = new Vector(0, 1, 0);
-    angleToX = (x_axis.GetAngleBetween(rotation));
-    angleToX *= pelnovel.Constants.RAD_TO_DEG;
-    y_axis = new Vector(1, 0, 0);
+    y_axis = new Vector(0, 1, 0);
     angleToY = (y_axis.GetAngleBetween(rotation));
     angleToY *= pelnovel.Constants.RAD_TO_DEG;
+    x_axis = new Vector(1, 0, 0);
+    angleToX = (x_axis.GetAngleBetween(rotation));
+    angleToX *= pelnovel.Constants.RAD_TO_DEG;
 
     if (rotation.Equals(new Vector(0, 0, 0)))
     {
       angleToGiven = 0;
     }
-    else if (Compare.EQ(angleToX, 0) || Compare.EQ(angleToX, 180))
+    else if (Compare.EQ(angleToY, 0) || Compare.EQ(angleToY, 180))
     {
-      angleToGiven = angleToX;
+      angleToGiven = angleToY;
     }
-    else if (Compare.EQ(angleToY, 0))
+    else if (Compare.EQ(angleToX, 0))
     {
       angleToGiven = 270;
     }
-    else if (Compare.EQ(angleToY, 180))
+    else if (Compare.EQ(angleToX, 180))
     {
       angleToGiven = 90;
     }
@@ -488,7 +487,7 @@ internal sealed class CastUnitSymbolDrawer : DrawingDefinerBase
       {
         Point thisPt = moldSideNotIntersectingContourPart[i];
         double angle = 0;
-        Vector vectorOrigin = new Vector(thisPt - startPtOfLine);
+        Vector vectorOrigin = new Vector(thisPt - contourCenter);
         Vector y_axisMSAE = new Vector(0, 1, 0);
         double angleToYMSAE = (y_axisMSAE.GetAngleBetween(vectorOrigin)) * pelnovel.Constants.RAD_TO_DEG;
         if (Compare.GE(vectorOrigin.X, 0))

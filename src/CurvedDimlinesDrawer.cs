@@ -209,11 +209,9 @@ internal sealed class CurvedDimlinesDrawer : DrawingDefinerBase
 
     private void FillDimList(Model model, View dv, Part prt, int numInner, int numOuter, int numCenter)
     {
-        Model modelComponent = model;
-        View view = dv;
         Part mainPart = prt;
 
-        if (modelComponent != null && view != null && mainPart != null)
+        if (model != null && dv != null && mainPart != null)
         {
             DimensionDrawer dimRadial = new DimensionDrawer();
             dimRadial.Reset();
@@ -246,7 +244,7 @@ internal sealed class CurvedDimlinesDrawer : DrawingDefinerBase
 
                 // set format of dimlines as multi radial 
 
-                radialCenter.TickLineTypes[7] = DrawTools.Core.DL_DimensionLineType.CURVED_DIMENSION_RADIAL;
+                radialCenter.TickLineTypes[(int)DrawTools.Core.DL_Material.TOTALS] = DrawTools.Core.DL_DimensionLineType.CURVED_DIMENSION_RADIAL;
                 // add dimline:
 
                 for (int i = 0; i < numCenter; i++)
@@ -277,7 +275,7 @@ internal sealed class CurvedDimlinesDrawer : DrawingDefinerBase
 
                 // set format of dimline as multi radial 
 
-                radialOuter.TickLineTypes[7] = DrawTools.Core.DL_DimensionLineType.CURVED_DIMENSION_RADIAL;
+                radialOuter.TickLineTypes[(int)DrawTools.Core.DL_Material.TOTALS] = DrawTools.Core.DL_DimensionLineType.CURVED_DIMENSION_RADIAL;
                 // add dimline: 
                 for (int i = 0; i < numOuter; i++)
                     dimPos.Add(radialOuter);
@@ -308,7 +306,7 @@ internal sealed class CurvedDimlinesDrawer : DrawingDefinerBase
 
                 // set format of dimline as multi radial
 
-                radialInner.ArrowLineTypes[7] = DrawTools.Core.DL_DimensionLineType.CURVED_DIMENSION_RADIAL;
+                radialInner.ArrowLineTypes[(int)DrawTools.Core.DL_Material.TOTALS] = DrawTools.Core.DL_DimensionLineType.CURVED_DIMENSION_RADIAL;
                 // add dimline: 
                 for (int i = 0; i < numInner; i++)
                     dimPos.Add(radialInner);
@@ -316,13 +314,13 @@ internal sealed class CurvedDimlinesDrawer : DrawingDefinerBase
         }
     }
 
-    private void CreateCurvedDimlines(View view, ref Boolean handledDrawing, string cDimS)
+    private void CreateCurvedDimlines(View view, ref Boolean handledDrawing, string dimLineSetting)
     {
         CurvedDimensionSetRadial.CurvedDimensionSetRadialAttributes radialAtt;
-        if (0 < cDimS.Length)
+        if (0 < dimLineSetting.Length)
         {
             radialAtt = new CurvedDimensionSetRadial.CurvedDimensionSetRadialAttributes();
-            if (!radialAtt.LoadAttributes(cDimS))
+            if (!radialAtt.LoadAttributes(dimLineSetting))
                 radialAtt = new CurvedDimensionSetRadial.CurvedDimensionSetRadialAttributes();
         }
         else
