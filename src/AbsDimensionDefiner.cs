@@ -62,7 +62,7 @@ internal sealed class AbsDimensionDefiner : DrawingDefinerBase
         {
             myModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(new TransformationPlane());
 
-            TransformationPlane oldTransPlane2 = myModel.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+            TransformationPlane globalPlane = myModel.GetWorkPlaneHandler().GetCurrentTransformationPlane();
 
             Sheet sheet = drw.GetSheet();
             DrawingObjectEnumerator allViews = sheet.GetViews();
@@ -170,7 +170,7 @@ internal sealed class AbsDimensionDefiner : DrawingDefinerBase
                         view.Modify();
                         drw.PlaceViews();
                     }
-                    myModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(oldTransPlane2);
+                    myModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(globalPlane);
                 }
             }
             myModel.GetWorkPlaneHandler().SetCurrentTransformationPlane(oldTransPlane);

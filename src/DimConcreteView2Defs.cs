@@ -39,8 +39,8 @@ namespace DrawTools
         /// </summary>
         public override bool ReadFromFile(bool handleFile)
         {
-            bool temp = false;
-            if (handleFile) temp = HandleSettingFile();
+            bool fileExists = false;
+            if (handleFile) fileExists = HandleSettingFile();
 
             Settings.Open();
             // Read variables from the settings file
@@ -82,7 +82,7 @@ namespace DrawTools
             dimlineTagSetting = Settings.Read(StringTable.GetString(28213), StringTable.GetString(28171));
             methodOfDimensionDiscontinues = Settings.Read(StringTable.GetString(28172),1);
 
-            if (temp == true)
+            if (fileExists == true)
             {
                 // convert all strings to a list 
                 GetDimList(dimIgnoreOrgStr, ref lstDimIgnore);
@@ -157,7 +157,7 @@ namespace DrawTools
                 lstDimIgnoreHorizontal.Add(StringTable.GetString(26548));
                 lstDimIgnoreVertical.Add(StringTable.GetString(26548));
             }
-            return temp;
+            return fileExists;
         }
     }
 }

@@ -84,7 +84,7 @@ sealed class GridDimensioner : DrawingDefinerBase
                                         attrModel.DimensionType = Tekla.Structures.Drawing.DimensionSetBaseAttributes.DimensionTypes.Relative;
                                         attrModel.Placing.Placing = Tekla.Structures.Drawing.DimensionSetBaseAttributes.Placings.Fixed;
 
-                                        Tekla.Structures.Drawing.DrawingObjectEnumerator objectEnum = ((ViewBase)frontView).GetObjects();
+                                        Tekla.Structures.Drawing.DrawingObjectEnumerator objectEnum = frontView.GetObjects();
 
                                         while (objectEnum.MoveNext())
                                         {
@@ -129,7 +129,7 @@ sealed class GridDimensioner : DrawingDefinerBase
                                                     if (gridEnum.Current is Tekla.Structures.Drawing.GridLine)
                                                     {
                                                         Tekla.Structures.Drawing.GridLine gridLine = gridEnum.Current as Tekla.Structures.Drawing.GridLine;
-                                                        if (Math.Abs(gridLine.StartLabel.GridPoint.X - gridLine.EndLabel.GridPoint.X) < 0.001)
+                                                        if (Math.Abs(gridLine.StartLabel.GridPoint.X - gridLine.EndLabel.GridPoint.X) < pelnovel.Compare.Tolerance)
                                                         {
                                                             Tekla.Structures.Geometry3d.Point p1 = new Tekla.Structures.Geometry3d.Point(gridLine.StartLabel.GridPoint);
                                                             if (gridLine.EndLabel.GridPoint.Y < p1.Y)
@@ -137,7 +137,7 @@ sealed class GridDimensioner : DrawingDefinerBase
 
                                                             verts.Add(p1);
                                                         }
-                                                        else if (Math.Abs(gridLine.StartLabel.GridPoint.Y - gridLine.EndLabel.GridPoint.Y) < 0.001)
+                                                        else if (Math.Abs(gridLine.StartLabel.GridPoint.Y - gridLine.EndLabel.GridPoint.Y) < pelnovel.Compare.Tolerance)
                                                         {
                                                             Tekla.Structures.Geometry3d.Point p2 = new Tekla.Structures.Geometry3d.Point(gridLine.StartLabel.GridPoint);
                                                             if (gridLine.EndLabel.GridPoint.X < p2.X)
