@@ -10,7 +10,7 @@ using System.Windows.Forms;
 internal sealed class ModelDrawingDefiner : DrawingDefinerBase
 {
     private string drawingName;
-    private List<string> nameOfFile = new List<string>();
+    private List<string> extensions = new List<string>();
     private List<string> fromDefFolderPath = new List<string>();
 
     public ModelDrawingDefiner()
@@ -27,7 +27,7 @@ internal sealed class ModelDrawingDefiner : DrawingDefinerBase
 
     public List<string> Extensions
     {
-        get { return this.nameOfFile; }
+        get { return this.extensions; }
     }
     public List<string> FilePaths
     {
@@ -43,10 +43,10 @@ internal sealed class ModelDrawingDefiner : DrawingDefinerBase
                 this.drawingName = drw.Name;
 
                 this.fromDefFolderPath.Clear();
-                this.nameOfFile.Clear();
+                this.extensions.Clear();
 
                 FindExactDefFile();
-                GetDefPathes();
+                GetDefExtensions();
             }
         }
     }
@@ -61,10 +61,10 @@ internal sealed class ModelDrawingDefiner : DrawingDefinerBase
             if (found)
                 continue;
 
-            string[] arraicOfNames = WizardDefs.lstNameOfDrawing[i].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            for (int j = 0; j < arraicOfNames.Length; j++)
+            string[] drawingNames = WizardDefs.lstNameOfDrawing[i].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int j = 0; j < drawingNames.Length; j++)
             {
-                if (this.drawingName.Equals(arraicOfNames[j].Trim()))
+                if (this.drawingName.Equals(drawingNames[j].Trim()))
                 {
                     try
                     {
@@ -81,25 +81,25 @@ internal sealed class ModelDrawingDefiner : DrawingDefinerBase
 
         if (found)
         {
-            string[] arraicOfPaths = configuration.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            for (int j = 0; j < arraicOfPaths.Length; j++)
+            string[] defPaths = configuration.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int j = 0; j < defPaths.Length; j++)
             {
-                this.fromDefFolderPath.Add(arraicOfPaths[j].Trim());
+                this.fromDefFolderPath.Add(defPaths[j].Trim());
             }
         }
     }
     
-    private void GetDefPathes()
+    private void GetDefExtensions()
     {
         foreach (string path in this.fromDefFolderPath)
         {
-            string[] arraicOfNames = path.Split(new char[] { '\\' });
-            string[] exactlyName = arraicOfNames[arraicOfNames.Length - 1].Split(new char[] {'.'});
-            string str = exactlyName[exactlyName.Length - 1];
+            string[] pathParts = path.Split(new char[] { '\\' });
+            string[] nameParts = pathParts[pathParts.Length - 1].Split(new char[] {'.'});
+            string str = nameParts[nameParts.Length - 1];
             if (str.Length > 0)
             {
                 str = str.ToLower();
-                this.nameOfFile.Add(str);
+                this.extensions.Add(str);
             }
         }
     }

@@ -59,8 +59,8 @@ class ReportUtilities
             try
             {
                 // Go through the file to find the wanted attribute
-                bool found = true;
-                while (found && reader.Peek() > -1)
+                bool searching = true;
+                while (searching && reader.Peek() > -1)
                 {
                     string readLine = reader.ReadLine();
 
@@ -80,7 +80,7 @@ class ReportUtilities
                                         returnString = returnString + " ";
                                 }
                                 reader.Close();
-                                found = false;
+                                searching = false;
                             }
                         }
                     }

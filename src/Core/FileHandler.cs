@@ -166,9 +166,9 @@ namespace DrawTools.Core
 
 				Tekla.Structures.TeklaStructuresSettings.GetAdvancedOption("XS_PROJECT", ref CheckPath);
 				string[] searchList = CheckPath.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-				foreach (string CheckPath2 in searchList) 
+				foreach (string projectPath in searchList) 
 				{
-					CheckPath = CheckPath2.Trim();
+					CheckPath = projectPath.Trim();
 					if (CheckPath[CheckPath.Length - 1] != '\\')
 						CheckPath += "\\";
 					listFileNames.Clear();
