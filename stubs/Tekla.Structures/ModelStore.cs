@@ -111,8 +111,7 @@ namespace Tekla.Structures
         /// <summary>The value of an advanced option of model.xml, or null.</summary>
         public static string GetOption(string name)
         {
-            XDocument doc = Document;
-            XElement option = doc?.Root?.Element("options")?.Elements("option")
+            XElement option = Document?.Root?.Element("options")?.Elements("option")
                 .FirstOrDefault(o => (string)o.Attribute("name") == name);
             return (string)option?.Attribute("value");
         }
