@@ -125,11 +125,11 @@ internal class DimensionDrawer
 
     private void ComputeArcGeometry(Model model, Part part)
     {
-        Point point;
-        Point point2;
+        Point firstBisectorStart;
+        Point firstBisectorEnd;
         if (model != null && part != null)
         {
-            Point point3;
+            Point lastBisectorStart;
             LineSegment line;
             PolyBeam polyBeam = part as PolyBeam;
             SetPlane setPlane;
@@ -144,16 +144,16 @@ internal class DimensionDrawer
                     polyBeam2
                 });
                     setPlane.Begin((Point)polyBeam2.Contour.ContourPoints[0], new Vector((Point)polyBeam2.Contour.ContourPoints[1] - (Point)polyBeam2.Contour.ContourPoints[0]), new Vector((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1] - (Point)polyBeam2.Contour.ContourPoints[0]));
-                    double num = ((Point)polyBeam2.Contour.ContourPoints[1]).X / 2;
-                    point = new Point(num, -5000.0, 0.0);
-                    point2 = new Point(num, 5000.0, 0.0);
+                    double firstSegmentMidX = ((Point)polyBeam2.Contour.ContourPoints[1]).X / 2;
+                    firstBisectorStart = new Point(firstSegmentMidX, -5000.0, 0.0);
+                    firstBisectorEnd = new Point(firstSegmentMidX, 5000.0, 0.0);
                     setPlane.AddPoints(new Point[]
                 {
-                    point
+                    firstBisectorStart
                 });
                     setPlane.AddPoints(new Point[]
                 {
-                    point2
+                    firstBisectorEnd
                 });
                     setPlane.End();
                     SetPlane setPlane2 = new SetPlane(model);
@@ -162,20 +162,20 @@ internal class DimensionDrawer
                     polyBeam2
                 });
                     setPlane2.Begin((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1], new Vector((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 2] - (Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1]), new Vector((Point)polyBeam2.Contour.ContourPoints[0] - (Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 1]));
-                    double num2 = ((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 2]).X / 2.0;
-                    point3 = new Point(num2, -5000.0, 0.0);
-                    Point pt2 = new Point(num2, 5000.0, 0.0);
+                    double lastSegmentMidX = ((Point)polyBeam2.Contour.ContourPoints[polyBeam2.Contour.ContourPoints.Count - 2]).X / 2.0;
+                    lastBisectorStart = new Point(lastSegmentMidX, -5000.0, 0.0);
+                    Point lastBisectorEnd = new Point(lastSegmentMidX, 5000.0, 0.0);
                     setPlane2.AddPoints(new Point[]
                 {
-                    point3
+                    lastBisectorStart
                 });
                     setPlane2.AddPoints(new Point[]
                 {
-                    pt2
+                    lastBisectorEnd
                 });
                     setPlane2.End();
                     line = null;
-                    line = Intersection.LineToLine(new Line(point, point2), new Line(point3, pt2));
+                    line = Intersection.LineToLine(new Line(firstBisectorStart, firstBisectorEnd), new Line(lastBisectorStart, lastBisectorEnd));
                     if (line != null)
                     {
                         this.startPoint = new Point((Point)polyBeam2.Contour.ContourPoints[0]);
@@ -190,11 +190,11 @@ internal class DimensionDrawer
                     Beam beam = part as Beam;
             if (beam != null)
             {
-                Point point4;
-                Point point5;
+                Point beamStart;
+                Point beamEnd;
                 bool heightAlongZ = this.IsHeightAlongZ(model);
-                double num3 = 0.0;
-                this.Part.GetReportProperty(StringTable.GetString(16628), ref num3);
+                double signedRadius = 0.0;
+                this.Part.GetReportProperty(StringTable.GetString(16628), ref signedRadius);
                 SetPlane setPlane3 = new SetPlane(model);
                 setPlane3.AddModelObjects(new ModelObject[]
             {
@@ -202,62 +202,62 @@ internal class DimensionDrawer
             });
                 CoordinateSystem coordinateSystem = beam.GetCoordinateSystem();
                 double x = coordinateSystem.AxisX.X;
-                point4 = new Point(0.0, 0.0, 0.0);
-                point5 = new Point(0.0, 0.0, 0.0);
+                beamStart = new Point(0.0, 0.0, 0.0);
+                beamEnd = new Point(0.0, 0.0, 0.0);
                 setPlane3.AddPoints(new Point[]
             {
-                point4
+                beamStart
             });
                 setPlane3.AddPoints(new Point[]
             {
-                point5
+                beamEnd
             });
                 setPlane3.Begin(coordinateSystem.Origin, coordinateSystem.AxisX, coordinateSystem.AxisY);
-                point4 = new Point(0.0, 0.0, 0.0);
-                point5 = new Point(x, 0.0, 0.0);
+                beamStart = new Point(0.0, 0.0, 0.0);
+                beamEnd = new Point(x, 0.0, 0.0);
                 this.chordMidPoint = new Point(x / 2.0, 0.0, 0.0);
                 setPlane3.AddPoints(new Point[]
             {
                 this.chordMidPoint
             });
-                if (num3 < 0.0)
+                if (signedRadius < 0.0)
                 {
-                    this.startPoint = point4;
+                    this.startPoint = beamStart;
                 }
                 else
                 {
-                    this.startPoint = point5;
+                    this.startPoint = beamEnd;
                 }
                 setPlane3.AddPoints(new Point[]
             {
                 this.startPoint
             });
-                if (num3 < 0.0)
+                if (signedRadius < 0.0)
                 {
-                    this.endPoint = point5;
+                    this.endPoint = beamEnd;
                 }
                 else
                 {
-                    this.endPoint = point4;
+                    this.endPoint = beamStart;
                 }
                 setPlane3.AddPoints(new Point[]
             {
                 this.endPoint
             });
-                num3 *= -1.0;
-                double num4 = point5.X / 2.0;
-                double num5 = Math.Sqrt(num3 * num3 - num4 * num4);
-                if (num3 < 0.0)
+                signedRadius *= -1.0;
+                double halfChord = beamEnd.X / 2.0;
+                double chordDistance = Math.Sqrt(signedRadius * signedRadius - halfChord * halfChord);
+                if (signedRadius < 0.0)
                 {
-                    num5 *= -1.0;
+                    chordDistance *= -1.0;
                 }
                 if (heightAlongZ)
                 {
-                    this.arcCenter = new Point(num4, 0.0, num5);
+                    this.arcCenter = new Point(halfChord, 0.0, chordDistance);
                 }
                 else
                 {
-                    this.arcCenter = new Point(num4, num5, 0.0);
+                    this.arcCenter = new Point(halfChord, chordDistance, 0.0);
                 }
                 setPlane3.AddPoints(new Point[]
             {
@@ -279,26 +279,26 @@ internal class DimensionDrawer
                 FaceEnumerator faceEnumerator = solid.GetFaceEnumerator();
                 while (faceEnumerator.MoveNext())
                 {
-                    Face current = faceEnumerator.Current;
-                    if (current != null)
+                    Face face = faceEnumerator.Current;
+                    if (face != null)
                     {
-                        LoopEnumerator loopEnumerator = current.GetLoopEnumerator();
+                        LoopEnumerator loopEnumerator = face.GetLoopEnumerator();
                         while (loopEnumerator.MoveNext())
                         {
-                            Loop current2 = loopEnumerator.Current;
-                            if (current2 != null)
+                            Loop loop = loopEnumerator.Current;
+                            if (loop != null)
                             {
-                                VertexEnumerator vertexEnumerator = current2.GetVertexEnumerator();
+                                VertexEnumerator vertexEnumerator = loop.GetVertexEnumerator();
                                 while (vertexEnumerator.MoveNext())
                                 {
-                                    Point current3 = vertexEnumerator.Current;
-                                    if (current3 != null)
+                                    Point vertex = vertexEnumerator.Current;
+                                    if (vertex != null)
                                     {
-                                        double distance = Distance.PointToPoint(current3, point);
+                                        double distance = Distance.PointToPoint(vertex, point);
                                         if (distance < minDistance)
                                         {
                                             minDistance = distance;
-                                            result = current3;
+                                            result = vertex;
                                         }
                                     }
                                 }
@@ -328,15 +328,15 @@ internal class DimensionDrawer
                 CoordinateSystem coordinateSystem = this.Part.GetCoordinateSystem();
                 setPlane.Begin(coordinateSystem.Origin, coordinateSystem.AxisX, coordinateSystem.AxisY);
                 Solid solid = this.Part.GetSolid();
-                double lhs = System.Math.Abs(solid.MaximumPoint.Z - solid.MinimumPoint.Z);
-                double rhs = System.Math.Abs(solid.MaximumPoint.Y - solid.MinimumPoint.Y);
-                if (Compare.EQ(lhs, this.height))
+                double extentZ = System.Math.Abs(solid.MaximumPoint.Z - solid.MinimumPoint.Z);
+                double extentY = System.Math.Abs(solid.MaximumPoint.Y - solid.MinimumPoint.Y);
+                if (Compare.EQ(extentZ, this.height))
                 {
                     result = false;
                 }
                 else
                 {
-                    if (Compare.EQ(rhs, this.width))
+                    if (Compare.EQ(extentY, this.width))
                     {
                         result = true;
                     }
@@ -353,100 +353,100 @@ internal class DimensionDrawer
 
     private void CollectDimensionPoints(DrawTools.CDG_DimensionLineSide diameterLineSide, double thickness, ref SetPlane plane)
     {
-        Point pt = null;
-        Point pt2 = null;
+        Point firstEndPoint = null;
+        Point lastEndPoint = null;
         bool hitFound = false;
-        ArrayList arrayList = new ArrayList();
+        ArrayList hitPoints = new ArrayList();
         this.ComputeLabelMargin();
-        double num2;
+        double scanRadius;
         if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
         {
-            num2 = System.Math.Abs(this.radius) - thickness / 2.0 + this.labelMargin;
+            scanRadius = System.Math.Abs(this.radius) - thickness / 2.0 + this.labelMargin;
         }
         else
         {
             if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
             {
-                num2 = System.Math.Abs(this.radius) + thickness / 2.0 - this.labelMargin;
+                scanRadius = System.Math.Abs(this.radius) + thickness / 2.0 - this.labelMargin;
             }
             else
             {
-                num2 = System.Math.Abs(this.radius);
+                scanRadius = System.Math.Abs(this.radius);
             }
         }
-        for (double num = this.startAngle; num < this.endAngle + this.angleStep; num += this.angleStep)
+        for (double scanAngle = this.startAngle; scanAngle < this.endAngle + this.angleStep; scanAngle += this.angleStep)
         {
-            double num3 = num2 * System.Math.Cos(num);
-            double num4 = num2 * System.Math.Sin(num);
-            Point segmentStart = new Point(this.arcCenter.X - num3, this.arcCenter.Y + num4, 0.0);
-            num3 = num2 * System.Math.Cos(num + this.angleStep);
-            num4 = num2 * System.Math.Sin(num + this.angleStep);
-            Point segmentEnd = new Point(this.arcCenter.X - num3, this.arcCenter.Y + num4, 0.0);
+            double offsetX = scanRadius * System.Math.Cos(scanAngle);
+            double offsetY = scanRadius * System.Math.Sin(scanAngle);
+            Point segmentStart = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 0.0);
+            offsetX = scanRadius * System.Math.Cos(scanAngle + this.angleStep);
+            offsetY = scanRadius * System.Math.Sin(scanAngle + this.angleStep);
+            Point segmentEnd = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 0.0);
             LineSegment lineSegment = new LineSegment(segmentStart, segmentEnd);
-            arrayList.Clear();
-            arrayList = this.partSolid.Intersect(lineSegment);
-            if (arrayList.Count > 0)
+            hitPoints.Clear();
+            hitPoints = this.partSolid.Intersect(lineSegment);
+            if (hitPoints.Count > 0)
             {
                 if (!hitFound)
                 {
-                    pt = (Point)arrayList[0];
+                    firstEndPoint = (Point)hitPoints[0];
                     hitFound = true;
-                    pt2 = (Point)arrayList[0];
+                    lastEndPoint = (Point)hitPoints[0];
                 }
                 else
                 {
-                    pt2 = (Point)arrayList[arrayList.Count - 1];
+                    lastEndPoint = (Point)hitPoints[hitPoints.Count - 1];
                 }
             }
         }
-        if (pt != null)
+        if (firstEndPoint != null)
         {
-            if (pt2 != null)
+            if (lastEndPoint != null)
             {
                 if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER || diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
                 {
-                    Point solidCutPoint = this.FindNearestVertex(pt, this.partSolid);
-                    Point solidCutPoint2 = this.FindNearestVertex(pt2, this.partSolid);
-                    if (solidCutPoint != null)
+                    Point firstVertex = this.FindNearestVertex(firstEndPoint, this.partSolid);
+                    Point lastVertex = this.FindNearestVertex(lastEndPoint, this.partSolid);
+                    if (firstVertex != null)
                     {
-                        pt = solidCutPoint;
+                        firstEndPoint = firstVertex;
                     }
-                    if (solidCutPoint2 != null)
+                    if (lastVertex != null)
                     {
-                        pt2 = solidCutPoint2;
+                        lastEndPoint = lastVertex;
                     }
                     plane.AddPoints(new Point[]
                     {
-                        pt
+                        firstEndPoint
                     });
                     plane.AddPoints(new Point[]
                     {
-                        pt2
+                        lastEndPoint
                     });
                 }
                 if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
                 {
-                    this.InnerEndPoints.Add(pt);
-                    this.InnerEndPoints.Add(pt2);
+                    this.InnerEndPoints.Add(firstEndPoint);
+                    this.InnerEndPoints.Add(lastEndPoint);
                 }
                 if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
                 {
-                    this.OuterEndPoints.Add(pt);
-                    this.OuterEndPoints.Add(pt2);
+                    this.OuterEndPoints.Add(firstEndPoint);
+                    this.OuterEndPoints.Add(lastEndPoint);
                 }
                 if (diameterLineSide == DrawTools.CDG_DimensionLineSide.INNER)
                 {
-                    num2 = System.Math.Abs(this.radius) - thickness / 2.0;
+                    scanRadius = System.Math.Abs(this.radius) - thickness / 2.0;
                 }
                 else
                 {
                     if (diameterLineSide == DrawTools.CDG_DimensionLineSide.OUTER)
                     {
-                        num2 = System.Math.Abs(this.radius) + thickness / 2.0;
+                        scanRadius = System.Math.Abs(this.radius) + thickness / 2.0;
                     }
                     else
                     {
-                        num2 = System.Math.Abs(this.radius);
+                        scanRadius = System.Math.Abs(this.radius);
                     }
                 }
                 Point arcPoint = null;
@@ -454,25 +454,25 @@ internal class DimensionDrawer
                 Point arcPoint3 = null;
                 double quarterAngle = System.Math.Abs(this.endAngle - this.startAngle) / 4.0;
                 double angle = this.startAngle + quarterAngle;
-                double num5 = num2 * System.Math.Cos(angle);
-                double num6 = num2 * System.Math.Sin(angle);
-                arcPoint = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
+                double offsetX = scanRadius * System.Math.Cos(angle);
+                double offsetY = scanRadius * System.Math.Sin(angle);
+                arcPoint = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 0.0);
                 plane.AddPoints(new Point[]
                 {
                     arcPoint
                 });
                 angle = this.startAngle + quarterAngle * 2.0;
-                num5 = num2 * System.Math.Cos(angle);
-                num6 = num2 * System.Math.Sin(angle);
-                arcPoint2 = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
+                offsetX = scanRadius * System.Math.Cos(angle);
+                offsetY = scanRadius * System.Math.Sin(angle);
+                arcPoint2 = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 0.0);
                 plane.AddPoints(new Point[]
                 {
                     arcPoint2
                 });
                 angle = this.startAngle + quarterAngle * 3.0;
-                num5 = num2 * System.Math.Cos(angle);
-                num6 = num2 * System.Math.Sin(angle);
-                arcPoint3 = new Point(this.arcCenter.X - num5, this.arcCenter.Y + num6, 0.0);
+                offsetX = scanRadius * System.Math.Cos(angle);
+                offsetY = scanRadius * System.Math.Sin(angle);
+                arcPoint3 = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 0.0);
                 plane.AddPoints(new Point[]
                 {
                     arcPoint3
@@ -590,8 +590,8 @@ internal class DimensionDrawer
                         displayOrigin
                     });
                     setPlane3.Begin(new Point(this.arcCenter.X, this.arcCenter.Y, displayOrigin.Z), new Vector(this.chordMidPoint - this.arcCenter), new Vector(this.endPoint - this.arcCenter));
-                    Vector vector = new Vector(new Point(this.endPoint - this.startPoint));
-                    Vector v2 = new Vector(new Point(this.arcCenter - this.startPoint));
+                    Vector chordDirection = new Vector(new Point(this.endPoint - this.startPoint));
+                    Vector startToCenter = new Vector(new Point(this.arcCenter - this.startPoint));
                     SetPlane setPlane4 = new SetPlane(model);
                     setPlane4.AddPoints(new Point[]
                     {
@@ -609,9 +609,9 @@ internal class DimensionDrawer
                     {
                         this.chordMidPoint
                     });
-                    setPlane4.Begin(this.startPoint, vector, v2);
-                    Vector vector2 = new Vector(new Point(new Point(this.arcCenter.X + 1000.0, this.arcCenter.Y, this.arcCenter.Z) - this.arcCenter));
-                    Vector v3 = new Vector(new Point(this.chordMidPoint - this.arcCenter));
+                    setPlane4.Begin(this.startPoint, chordDirection, startToCenter);
+                    Vector xDirection = new Vector(new Point(new Point(this.arcCenter.X + 1000.0, this.arcCenter.Y, this.arcCenter.Z) - this.arcCenter));
+                    Vector centerToChordMid = new Vector(new Point(this.chordMidPoint - this.arcCenter));
                     SetPlane setPlane5 = new SetPlane(model);
                     setPlane5.AddPoints(new Point[]
                     {
@@ -629,7 +629,7 @@ internal class DimensionDrawer
                     {
                         this.chordMidPoint
                     });
-                    setPlane5.Begin(this.arcCenter, vector2, v3);
+                    setPlane5.Begin(this.arcCenter, xDirection, centerToChordMid);
                     this.partSolid = part.GetSolid();
                     Point lowerLeft = new Point(this.partSolid.MinimumPoint.X, this.partSolid.MinimumPoint.Y, 0.0);
                     Point lowerRight = new Point(this.partSolid.MaximumPoint.X, this.partSolid.MinimumPoint.Y, 0.0);
@@ -637,21 +637,21 @@ internal class DimensionDrawer
                     lowerLeft.Y -= 10.0;
                     lowerRight.X += 10.0;
                     lowerRight.Y -= 10.0;
-                    double num2 = System.Math.Abs(this.arcCenter.X - lowerLeft.X);
-                    double num3 = System.Math.Abs(lowerLeft.Y - this.arcCenter.Y);
-                    this.startAngleOffset = System.Math.Atan(num2 / num3);
+                    double leftDistanceX = System.Math.Abs(this.arcCenter.X - lowerLeft.X);
+                    double leftDistanceY = System.Math.Abs(lowerLeft.Y - this.arcCenter.Y);
+                    this.startAngleOffset = System.Math.Atan(leftDistanceX / leftDistanceY);
                     this.startAngle = Constants.DEG_TO_RAD * 90.0 - this.startAngleOffset;
-                    double num4 = System.Math.Abs(this.arcCenter.X - lowerRight.X);
-                    double num5 = System.Math.Abs(lowerRight.Y - this.arcCenter.Y);
-                    this.endAngleOffset = System.Math.Atan(num4 / num5);
+                    double rightDistanceX = System.Math.Abs(this.arcCenter.X - lowerRight.X);
+                    double rightDistanceY = System.Math.Abs(lowerRight.Y - this.arcCenter.Y);
+                    this.endAngleOffset = System.Math.Atan(rightDistanceX / rightDistanceY);
                     this.endAngle = Constants.DEG_TO_RAD * 90.0 + this.endAngleOffset;
                     this.angleStep = this.angleStepDegrees * Constants.DEG_TO_RAD;
                     double midAngle = this.startAngle + (this.endAngle - this.startAngle) / 2.0;
-                    double value = System.Math.Max(this.height, this.width) + 100.0;
-                    double num6 = (System.Math.Abs(this.radius) + value) * System.Math.Cos(midAngle);
-                    double num7 = (System.Math.Abs(this.radius) + value) * System.Math.Sin(midAngle);
-                    Point point = new Point(this.arcCenter.X - num6, this.arcCenter.Y + num7, 0.0);
-                    Point point2 = new Point(this.arcCenter.X - num6, this.arcCenter.Y + num7, 100.0);
+                    double overshoot = System.Math.Max(this.height, this.width) + 100.0;
+                    double offsetX = (System.Math.Abs(this.radius) + overshoot) * System.Math.Cos(midAngle);
+                    double offsetY = (System.Math.Abs(this.radius) + overshoot) * System.Math.Sin(midAngle);
+                    Point radialPoint = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 0.0);
+                    Point radialPointAbove = new Point(this.arcCenter.X - offsetX, this.arcCenter.Y + offsetY, 100.0);
                     SetPlane setPlane6 = new SetPlane(model);
                     setPlane6.AddPoints(new Point[]
                     {
@@ -659,20 +659,20 @@ internal class DimensionDrawer
                     });
                     setPlane6.AddPoints(new Point[]
                     {
-                        point
+                        radialPoint
                     });
                     setPlane6.AddPoints(new Point[]
                     {
-                        point2
+                        radialPointAbove
                     });
-                    setPlane6.Begin(this.arcCenter, new Vector(point - this.arcCenter), new Vector(point2 - this.arcCenter));
-                    ArrayList arrayList = pelnovel.Intersect.IntersectAllFaces(this.partSolid, this.arcCenter, point, point2);
+                    setPlane6.Begin(this.arcCenter, new Vector(radialPoint - this.arcCenter), new Vector(radialPointAbove - this.arcCenter));
+                    ArrayList contours = pelnovel.Intersect.IntersectAllFaces(this.partSolid, this.arcCenter, radialPoint, radialPointAbove);
                     setPlane6.End();
                     double minX = double.MaxValue;
                     double maxX = double.MinValue;
-                    if (arrayList.Count > 0)
+                    if (contours.Count > 0)
                     {
-                        foreach (Point item in (arrayList[0] as ArrayList))
+                        foreach (Point item in (contours[0] as ArrayList))
                         {
                             if (item != null)
                             {
@@ -788,23 +788,23 @@ internal class DimensionDrawer
                         {
                             for (int i = 0; i < this.InnerEndPoints.Count; i++)
                             {
-                                Point point3 = this.InnerEndPoints[i];
-                                Point point4 = this.OuterEndPoints[i];
-                                double num12 = (point4.X - point3.X) / 2.0;
-                                double num13 = (point4.Y - point3.Y) / 2.0;
-                                double num14 = (point4.Z - point3.Z) / 2.0;
-                                Point item2 = new Point(point3.X + num12, point3.Y + num13, point3.Z + num14);
-                                this.InnerCenterPoints.Add(item2);
+                                Point innerEndPoint = this.InnerEndPoints[i];
+                                Point outerEndPoint = this.OuterEndPoints[i];
+                                double halfDx = (outerEndPoint.X - innerEndPoint.X) / 2.0;
+                                double halfDy = (outerEndPoint.Y - innerEndPoint.Y) / 2.0;
+                                double halfDz = (outerEndPoint.Z - innerEndPoint.Z) / 2.0;
+                                Point centerPoint = new Point(innerEndPoint.X + halfDx, innerEndPoint.Y + halfDy, innerEndPoint.Z + halfDz);
+                                this.InnerCenterPoints.Add(centerPoint);
                             }
                             for (int i = 0; i < this.InnerArcPoints.Count; i++)
                             {
-                                Point point5 = this.InnerArcPoints[i];
-                                Point point6 = this.OuterArcPoints[i];
-                                double num13 = (point6.X - point5.X) / 2.0;
-                                double num14 = (point6.Y - point5.Y) / 2.0;
-                                double num15 = (point6.Z - point5.Z) / 2.0;
-                                Point item3 = new Point(point5.X + num13, point5.Y + num14, point5.Z + num15);
-                                this.OuterCenterPoints.Add(item3);
+                                Point innerArcPoint = this.InnerArcPoints[i];
+                                Point outerArcPoint = this.OuterArcPoints[i];
+                                double halfDx = (outerArcPoint.X - innerArcPoint.X) / 2.0;
+                                double halfDy = (outerArcPoint.Y - innerArcPoint.Y) / 2.0;
+                                double halfDz = (outerArcPoint.Z - innerArcPoint.Z) / 2.0;
+                                Point centerPoint = new Point(innerArcPoint.X + halfDx, innerArcPoint.Y + halfDy, innerArcPoint.Z + halfDz);
+                                this.OuterCenterPoints.Add(centerPoint);
                             }
                         }
                         else
